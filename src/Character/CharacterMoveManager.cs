@@ -1,0 +1,129 @@
+using System.Linq;
+using UnityEngine;
+using System;
+using UniRx;
+using DG.Tweening;
+using Cysharp.Threading.Tasks;
+using System.Collections.Generic;
+using Realtime;
+using TMPro;
+
+namespace Character
+{
+    
+    public class CharacterMoveManager : MonoBehaviour,ICharacterMoveManager,ICharacterEventMover
+    {
+        [SerializeField] private CharactersAsset characterSprites;
+        [SerializeField] private GameObject charaPrefab;
+        [SerializeField] private StartSignal startSignal;
+
+        private Dictionary<int, Transform> charaPrefabs = new Dictionary<int, Transform>(32);
+        public bool AnimatingMyChara
+        {
+            get;
+            private set;
+        }
+
+        void Start()
+        {
+            transform.position = Vector2.zero;
+            startSignal.GameStart.Subscribe(_ => 
+            {
+                foreach (var p in Singleton<PlayersManager>.I.PlayerList.ToArray())
+                {
+                    int characterId = p.CharacterSkinId;
+                    var prefab = Instantiate(charaPrefab);
+
+                    prefab.transform.position = new Vector3(p.StartPos.x, p.StartPos.y, -11);
+
+                    prefab.GetComponent<SpriteRenderer>().sprite = characterSprites.Characters[characterId];
+
+                    if (!p.isMine)
+                    {
+                        prefab.transform.GetChild(0).GetComponent<TextMeshPro>().text = p.nickName;
+                    }
+
+                    charaPrefabs.Add(p.Id, prefab.transform);
+                }
+            }).AddTo(this);
+        }
+
+
+        public void DoMoveCharacter(int id, Vector2 pos)
+        {
+            var setPos = (Vector3)pos;
+            setPos.z = -11;
+       
+            var prefab = charaPrefabs[id];
+
+            var sequence = DOTween.Sequence();
+            sequence.Append(prefab.
+                DOMove(setPos, 0.3f)
+                .SetEase(Ease.OutQuad)
+
+                ).Join(prefab.DOScale(new Vector3(0.8f, 0.8f, 1f), 0.3f)
+
+                ).Append(prefab.DOScale(new Vector3(1f, 1f, 1f), 0.3f));
+            
+
+
+            checkMyCharaAnimated(id, sequence);
+
+        }
+
+        public void DoMoveStepBom(int id, Vector2 pos)
+        {
+            var setPos = (Vector3)pos;
+            setPos.z = -11;
+
+            var prefab = charaPrefabs[id];
+
+            var sequence =DOTween.Sequence();
+            sequence.Append(prefab.DOLocalJump(prefab.position,0.5f,1,0.5f).SetEase(Ease.OutQuad)).
+                Append(prefab.DOMove(setPos,1).SetEase(Ease.OutQuad))
+                .Join(prefab.DORotate(new Vector3(0, 0, 360), 1, RotateMode.WorldAxisAdd));
+
+            checkMyCharaAnimated(id, sequence);
+        }
+
+        public void DoStayRushMove(int id,Vector2 vector)
+        {
+            var prefab = charaPrefabs[id];
+
+            var setVector = (Vector3)vector;
+            setVector.z = -11;
+
+            var sequence = DOTween.Sequence();
+            sequence.Append
+                (prefab.DOMove(setVector * 0.3f, 0.3f)
+                  .SetRelative()).
+                Append
+                (prefab.DOMove(setVector * -0.3f, 0.3f)
+                    .SetRelative());
+
+            checkMyCharaAnimated(id, sequence);
+        }
+
+        //ゲーム終了時，画面から閉じるように退場
+        public void DoMoveClose(int id)
+        {        
+            var prefab = charaPrefabs[id];
+            var sequence = DOTween.Sequence();
+            sequence.Append(prefab.DOMoveY(3, 2).SetRelative())
+                .Join(prefab.DOScaleX(0, 2)).Join(prefab.GetComponent<SpriteRenderer>().DOFade(endValue : 0, duration : 2))
+               ;
+        }
+
+        private void checkMyCharaAnimated(int id,Sequence sequence)
+        {
+            if (Singleton<PlayersManager>.I.GetMyPlayerM.Id == id)
+            {
+                AnimatingMyChara = true;
+                sequence.AppendCallback(() =>
+                {
+                    AnimatingMyChara = false;
+                });
+            }
+        }
+    }
+}

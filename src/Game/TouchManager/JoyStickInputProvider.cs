@@ -1,0 +1,47 @@
+using System;
+using UnityEngine.EventSystems;
+using UnityEngine;
+using UniRx;
+
+namespace Game.TouchManager
+{
+    public class JoyStickInputProvider : Joystick
+    {
+        private Subject<Vector2Int> fingerOutToMassDiff = new Subject<Vector2Int>();
+        public IObservable<Vector2Int> FingerOutToMassDiff => fingerOutToMassDiff;
+        private Vector2Int oneBeforeDirection;
+        Subject<Vector2> fingerDiffPos = new Subject<Vector2>();
+        public IObservable<Vector2> FingerPosUpdater => fingerDiffPos;
+        bool UseingJoyStick;
+        /// <summary>
+        /// On release, emits the rounded direction that Update stored in the last held frame, not
+        /// one read at release. With no held frame since the press, it repeats the previous value,
+        /// zero at first.
+        /// </summary>
+        public override void OnPointerUp(PointerEventData eventData)
+        {
+            Singleton<UsingUICheckManager>.I.OnUsingButtons();
+            base.OnPointerUp(eventData);
+            UseingJoyStick = false;
+            fingerOutToMassDiff.OnNext(oneBeforeDirection);
+        }
+        public override void OnPointerDown(PointerEventData eventData)
+        {
+            Singleton<UsingUICheckManager>.I.OnUsingButtons();
+            base.OnPointerDown(eventData);
+            UseingJoyStick = true;
+        }
+
+        void Update()
+        {
+            if (UseingJoyStick)
+            {
+                // Rounds each axis to the nearest integer, e.g. (0.6, -0.3) gives (1, 0).
+                // fingerDiffPos gets the unrounded value on every held frame.
+                oneBeforeDirection = Vector2Int.RoundToInt(Direction * DirectValueSensitivity);
+                fingerDiffPos.OnNext(Direction * DirectValueSensitivity);
+            }
+        }
+
+    }
+}
