@@ -1,0 +1,7 @@
+using UnityEngine;
+
+//キャラクターの画像 (CharacterSkinId の順)
+public class CharactersAsset : ScriptableObject
+{
+    public Sprite[] Characters;
+}
