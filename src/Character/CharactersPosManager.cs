@@ -24,7 +24,7 @@ namespace Character
         [SerializeField] private GameObject FrickProvideObj;
         private IFrickDirectionProvider frickInputProvider;
         [SerializeField] float operationInterval;
-        bool IntervalFlag;
+        bool IntervalFlag = true;
 
         private ICharacterMoveManager charaCterMove;
         private ICharacterEventMover charaEventAnime;
@@ -36,16 +36,16 @@ namespace Character
         {
             get;
             private set;
-        }
+        } = new Dictionary<int, Vector2Int>();
 
         //キャラクターの位置の変更を通知するイベント
-        private Subject<Vector2Int> myCharaMovePos;
+        private Subject<Vector2Int> myCharaMovePos = new Subject<Vector2Int>();
         public IObservable<Vector2Int> MyCharaMovePos
         {
             get { return myCharaMovePos; }
         }
 
-        private List<Vector2Int> networkDiffPosCode=new List<Vector2Int>();
+        private List<Vector2Int> networkDiffPosCode=new List<Vector2Int> { Vector2Int.up, Vector2Int.down, Vector2Int.left, Vector2Int.right };
 
         private void Start()
         {
