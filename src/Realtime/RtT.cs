@@ -33,7 +33,7 @@ namespace Realtime
         {
             bool[] flags = room.CustomProperties[Network.bomPosKey] as bool[];
 
-            return null;
+            return flags.secondTransform_bom();
         }
 
         static bool[] arrayTrans(bool[,] array)
