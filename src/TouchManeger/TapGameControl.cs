@@ -62,7 +62,27 @@ namespace TouchManeger
         // Update is called once per frame
         void Update()
         {
-
+            // One finger taps or drags, two fingers pinch.
+            if (Input.touchCount == 1)
+            {
+                var touch = Input.GetTouch(0);
+                if (touch.phase == TouchPhase.Began)
+                {
+                    nowType = TouchType.singleStop;
+                    beforePos = touch.position;
+                }
+                // While dragging (notTap) the distance is from the last frame, before that from
+                // where the finger went down.
+                if (nowType == TouchType.notTap) beforePos = nowPos;
+                // A finger that has moved drags for the rest of the touch, from its start.
+                if (nowType == TouchType.singleMove) nowType = TouchType.notTap;
+                nowPos = touch.position;
+                tapCountOne(touch);
+            }
+            else if (Input.touchCount == 2)
+            {
+                PinchTap();
+            }
         }
 
         void tapCountOne(Touch touch)
