@@ -128,22 +128,12 @@ namespace Photon.Pun
         /// OnPlayerEnteredRoom on a later frame. Null if the room is closed or full.</summary>
         public static Player SimulateRemotePlayerJoin(string nickName)
         {
-            if (room == null || offline) throw new InvalidOperationException("SimulateRemotePlayerJoin needs an online room");
+            if (room == null || offline) { Debug.LogWarning($"[photon] {nickName} can't join: no online room"); return null; }
             if (!room.IsOpen || !room.HasSpace) { Debug.LogWarning($"[photon] {nickName} can't join: room closed or full"); return null; }
             var p = new Player(nickName, false) { ActorNumber = ++room.lastActor };
             room.players.Add(p);
             Later(c => c.OnPlayerEnteredRoom(p));
             return p;
-        }
-
-        /// <summary>Stand-in only: a room hosted by another player (actor 1, master) for JoinRandomRoom.</summary>
-        public static Room SimulateRemoteRoom(string hostNickName, Hashtable customRoomProperties, byte maxPlayers)
-        {
-            var r = new Room(Guid.NewGuid().ToString("N"), maxPlayers, customRoomProperties);
-            r.players.Add(new Player(hostNickName, false) { ActorNumber = ++r.lastActor });
-            r.masterActor = 1;
-            StandInServer.Rooms.Add(r);
-            return r;
         }
 
         /// <summary>Stand-in only: the connection drops; OnDisconnected(ServerTimeout) on a later frame.</summary>
