@@ -1,0 +1,107 @@
+using System.Linq;
+using Host;
+using Realtime;
+using Realtime.Skill;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class JobPlayTests : JobTest
+    {
+        [Fact]
+        public void J8_MoveInsideOwnTerritoryAndClaimAnUnownedCellByBumping()
+        {
+            StartBotGame(9, 12);
+            Assert.Null(Owner(9, 14));
+            Run("button up", "wait 0.7");
+            Assert.Equal(new Vector2Int(9, 13), MyPos);
+            Run("key w", "wait 0.7");
+            Assert.True(Mine(9, 14));
+            Assert.Equal(new Vector2Int(9, 13), MyPos);
+        }
+
+        [Fact]
+        public void J9_SteppingOnABombBlastsRemovesItAndThrowsTheCharacterAway()
+        {
+            StartBotGame();
+            Assert.True(Stage.BomPos[9, 11]);
+            Move("aa");
+            Assert.Equal('X', Cell(9, 11));
+            Assert.False(Stage.BomPos[9, 11]);
+            Assert.True(Mine(MyPos.x, MyPos.y));
+            Assert.True(Mathf.Abs(MyPos.x - 9) + Mathf.Abs(MyPos.y - 11) >= StageParameter.stepBomEmissionSize);
+            Assert.Contains("[sound] stepOnBomb", Output.ToString());
+        }
+
+        [Fact]
+        public void J10_BotsClaimCellsAsTimeGoesOn()
+        {
+            StartJustNow();
+            var bots = PlayersManager.I.PlayerList.Where(p => p.Id != Me.Id).ToArray();
+            int Cells(PlayerM p) => TerritoryManager.I.territoryPlayerDate.Cast<PlayerM>().Count(o => o == p);
+            var before = bots.Select(Cells).ToArray();
+            Run("wait 4");
+            Assert.All(bots.Zip(before), b => Assert.True(Cells(b.First) > b.Second));
+        }
+
+        [Fact]
+        public void J11_FullGaugeSkillThrowsBombsThatLandAfterTheDelay()
+        {
+            StartBotGame();
+            Scenes.Set(Find<AddBomInputLimiter>(), "OpenCellNumLimit", 1);
+            Run("wait 1"); // the next territory change finds the gauge full
+            Assert.Contains("FullSkill", Panels());
+            var bombs = Stage.getBomPosesList().Count;
+            Assert.StartsWith("range marker '+'", Run("skill 0.6 0"));
+            Assert.Contains("[sound] useSkill", Output.ToString());
+            Assert.Equal(bombs, Stage.getBomPosesList().Count);
+            Run("wait 1.1");
+            Assert.True(Stage.getBomPosesList().Count > bombs);
+            Assert.DoesNotContain("FullSkill", Panels());
+        }
+
+        [Fact]
+        public void J12_OwnCellsShowTheirNumbersOthersShowOnlyTheirColour()
+        {
+            StartBotGame();
+            var board = Board();
+            int mine = 0, others = 0;
+            for (int x = 7; x <= 15; x++)
+                for (int y = 4; y <= 18; y++)
+                {
+                    var (owner, cell, number) = (Owner(x, y), Cell(x, y, board), Stage.Numbers[x, y]);
+                    if (owner == null || char.IsUpper(cell)) continue; // a character in front
+                    if (owner.Id != Me.Id) others++;
+                    else mine++;
+                    Assert.Equal(owner.Id == Me.Id && number > 0 ? (char)('0' + number) : (char)('a' + owner.backColorCode), cell);
+                }
+            Assert.True(mine > 20 && others > 20, $"{mine} {others}");
+        }
+
+        [Fact]
+        public void J17_SoundsOfFlagsMovesAndOpenedCells()
+        {
+            StartBotGame(5, 5);
+            Move("ww");
+            foreach (var clip in new[] { "setFlag", "removeFlag", "PluralOpenCell", "moveCharacter", "OpenCell" })
+                Assert.Contains($"[sound] {clip}", Output.ToString());
+        }
+
+        [Fact]
+        public void J18_CameraShowsTheFieldZoomsInAtTheStartFollowsAndMovesByPinchAndDrag()
+        {
+            Open(mobile: true);
+            Run("play 4", "wait 1");
+            Assert.Contains("camera 11,11 size 20.4", Look());
+            Run("wait 6", "click 11 11", "wait 15");
+            Assert.Contains("camera 11,11 size 8", Look());
+            Run("flick right", "wait 0.7", "flick right", "wait 0.7", "flick right", "wait 1.1");
+            Assert.Equal(new Vector2Int(14, 11), MyPos);
+            Assert.Contains("camera 12,11 size 8", Look()); // two cells of dead zone
+            Run("pinch 100 300", "wait 1.1", "drag 0 30");
+            Assert.Equal(5, Camera.main.orthographicSize);
+            Assert.Equal(11 + 30 * 2 * 5 / 1920f, Camera.main.transform.position.y, 3); // 30 pixels at size 5
+        }
+    }
+}
