@@ -11,8 +11,6 @@ public class Joystick : MonoBehaviour, IPointerDownHandler, IDragHandler, IPoint
     Vector2 pressPoint, input;
 
     public Vector2 Direction => input;
-    public float Horizontal => input.x;
-    public float Vertical => input.y;
 
     public virtual void OnPointerDown(PointerEventData eventData)
     {

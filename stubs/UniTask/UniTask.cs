@@ -39,12 +39,12 @@ namespace Cysharp.Threading.Tasks
             CancellationToken cancellationToken = default) =>
             OnFrames(cancellationToken, predicate);
 
-        /// <summary>Completes once millisecondsDelay of game time has passed (unscaled steps if ignoreTimeScale).</summary>
+        /// <summary>Completes once millisecondsDelay of game time has passed.</summary>
         public static UniTask Delay(int millisecondsDelay, bool ignoreTimeScale = false,
             PlayerLoopTiming delayTiming = PlayerLoopTiming.Update, CancellationToken cancellationToken = default)
         {
             double t = 0, due = millisecondsDelay / 1000.0 - 1e-5;
-            return OnFrames(cancellationToken, () => (t += ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime) >= due);
+            return OnFrames(cancellationToken, () => (t += Time.deltaTime) >= due);
         }
 
         static UniTask OnFrames(CancellationToken ct, Func<bool> done)

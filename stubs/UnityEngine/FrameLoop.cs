@@ -12,9 +12,8 @@ namespace UnityEngine
 {
     public static class Time
     {
-        public static float deltaTime = FrameLoop.Step, time, unscaledDeltaTime = FrameLoop.Step, unscaledTime;
+        public static float deltaTime = FrameLoop.Step, time;
         public static int frameCount;
-        public static float timeScale = 1;
     }
 
     public static class FrameLoop
@@ -38,9 +37,6 @@ namespace UnityEngine
 
         public static void RunFrame()
         {
-            Time.unscaledDeltaTime = Step;
-            Time.unscaledTime += Step;
-            Time.deltaTime = Step * Time.timeScale;
             Time.time += Time.deltaTime;
             Time.frameCount++;
             ticks.AddRange(newTicks);
@@ -83,10 +79,8 @@ namespace UnityEngine
             Input.Clear();
             Input.mousePosition = default;
             Errors.Clear();
-            Time.time = Time.unscaledTime = 0;
+            Time.time = 0;
             Time.frameCount = 0;
-            Time.timeScale = 1;
-            Time.deltaTime = Step;
         }
 
         internal static void DestroyAll()
@@ -203,9 +197,7 @@ namespace UnityEngine
         }
 
         public static string GetString(string key, string defaultValue = "") => Data().TryGetValue(key, out var v) ? v : defaultValue;
-        public static bool HasKey(string key) => Data().ContainsKey(key);
         public static void SetString(string key, string value) { Data()[key] = value ?? ""; Save(); }
-        public static void DeleteAll() { Data().Clear(); Save(); }
 
         public static void Save()
         {

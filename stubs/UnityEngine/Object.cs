@@ -207,12 +207,6 @@ namespace UnityEngine
             return default;
         }
 
-        public Component GetComponent(Type type)
-        {
-            foreach (var c in comps) if (type.IsInstanceOfType(c) && !c.destroyed) return c;
-            return null;
-        }
-
         public T[] GetComponents<T>()
         {
             var r = new List<T>();
@@ -233,17 +227,6 @@ namespace UnityEngine
             }
             return default;
         }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            var r = new List<T>();
-            if (includeInactive || activeInHierarchy)
-            {
-                r.AddRange(GetComponents<T>());
-                foreach (var k in tr.kids) r.AddRange(k.go.GetComponentsInChildren<T>(includeInactive));
-            }
-            return r.ToArray();
-        }
     }
 
     public class Component : Object
@@ -254,10 +237,8 @@ namespace UnityEngine
         public GameObject gameObject => go;
         public Transform transform => go.tr;
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
         public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
     }
 
     public class Behaviour : Component
@@ -271,7 +252,7 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour { }
 
     /// <summary>Positions are plain: world position = parent's world position + localPosition (no rotation or scale).</summary>
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [Bookkeeping] internal Transform par;
         [Bookkeeping] internal List<Transform> kids = new();
@@ -294,13 +275,11 @@ namespace UnityEngine
         public Transform parent { get => par; set => SetParent(value, true); }
         public int childCount => kids.Count;
         public Transform GetChild(int index) => kids[index];
-        public IEnumerator GetEnumerator() => kids.ToArray().GetEnumerator();
 
         public void SetParent(Transform p) => SetParent(p, true);
 
         public void SetParent(Transform p, bool worldPositionStays)
         {
-            for (var a = p; a is not null; a = a.par) if (a == this) throw new InvalidOperationException("A transform can't be its own ancestor.");
             Vector3 pos = position, rot = eulerAngles;
             par?.kids.Remove(this);
             par = p;
@@ -310,7 +289,6 @@ namespace UnityEngine
         }
 
         public void Translate(Vector3 translation) => position += translation;
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
     }
 
     /// <summary>A UI object's transform; its layout values are plain stored vectors.</summary>
@@ -319,6 +297,5 @@ namespace UnityEngine
         public Vector2 anchoredPosition;
         public Vector2 sizeDelta;
         public Vector2 offsetMin;
-        public Vector2 offsetMax;
     }
 }

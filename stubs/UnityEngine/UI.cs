@@ -1,6 +1,6 @@
 // Stand-in for Unity's UI, EventSystems, Events and Assertions (engine not available here): Image and Text
 // keep their values (nothing is drawn), pointer event data and the handler interfaces the scripts
-// implement, a plain UnityEvent, and Assert throwing on failure.
+// implement, UnityAction and Assert.IsTrue (the scripts only import those namespaces).
 using System;
 using System.Collections.Generic;
 
@@ -40,15 +40,8 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine.Events
 {
+    // Only imported by the scripts; a namespace needs a type to be seen from another assembly.
     public delegate void UnityAction();
-
-    public class UnityEvent
-    {
-        readonly List<UnityAction> listeners = new();
-        public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
-        public void Invoke() { foreach (var l in listeners.ToArray()) l(); }
-    }
 }
 
 namespace UnityEngine.Assertions
@@ -57,10 +50,7 @@ namespace UnityEngine.Assertions
 
     public static class Assert
     {
+        // Only imported by the scripts; a namespace needs a type to be seen from another assembly.
         public static void IsTrue(bool condition, string message = null) { if (!condition) throw new AssertionException(message ?? "Value was False"); }
-        public static void IsNotNull(object value, string message = null)
-        {
-            if (value is null || (value is Object o && o == null)) throw new AssertionException(message ?? "Value was Null");
-        }
     }
 }
