@@ -41,6 +41,25 @@ namespace Tests
             Assert.Equal(ends, judge.GameFinished);
         }
 
+        // FinishJudgeToActiveRate: owning the MaxFillCellRate share of the field starts the countdown
+        // long before the time limit; one cell less does not.
+        [Theory]
+        [InlineData(0, true)]
+        [InlineData(1, false)]
+        public void FillingTheShareOfTheFieldStartsTheFinishCountdown(int fewer, bool counts)
+        {
+            Open(rateJudge: true);
+            Run("play 4", "wait 7", "click 11 11", "wait 3.5"); // just started, the time limit far off
+            var filled = (int)System.Math.Ceiling(GameJudgeParamater.MaxFillCellRate * Cells.All.Count()) - fewer;
+            var numbers = Find<StageValueControl>().StageValueDatas.Numbers;
+            var free = Cells.All.Where(p => !Bombs[p.x, p.y]).OrderBy(p => numbers[p.x, p.y] == 0).ToArray();
+            foreach (var p in Cells.All) Owner[p.x, p.y] = null;
+            foreach (var p in free.Skip(1).Take(filled - 1)) Owner[p.x, p.y] = Me;
+            Bump(Me, free[0]); // a number cell: it opens only itself
+            var count = UnityEngine.Object.FindObjectsOfType<TMPro.TextMeshProUGUI>().First(t => t.name == "FinishCount");
+            Assert.Equal(counts ? "10" : "", count.text);
+        }
+
         [Fact]
         public void BlastFreesTheDiamondInsideTheFieldAndRemovesTheBomb()
         {
