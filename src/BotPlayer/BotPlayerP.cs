@@ -112,8 +112,8 @@ namespace BotPlayer
                         {
                             Vector2Int emiPos = lastPos[k];
 
-                            // True when the cell is unowned or owned by another player.
-                            var emisionMath = (territoryInfo[emiPos.x, emiPos.y] != null && territoryInfo[emiPos.x, emiPos.y].Id != myPlayerM.Id) || territoryInfo[emiPos.x, emiPos.y] == null;
+                            // True when the cell is unowned: a bump claims only unowned cells.
+                            var emisionMath = territoryInfo[emiPos.x, emiPos.y] == null;
                             // Squared distance 10 rejects an offset of (3,1), which gives 10, but
                             // allows (3,2), which gives 13.
                             if (!stageValueMana.StageValueDatas.BomPos[emiPos.x, emiPos.y] && emisionMath && !Singleton_PunCallBacks<CharactersPosManager>.I.nowCharaPos.Any(pos => pos.Key != id && (pos.Value - emiPos).sqrMagnitude <= nearCantCaharacterDistance)) //爆破候補地にキャラとボムがいない
