@@ -2,6 +2,7 @@ using System.Linq;
 using Game.Finish;
 using Realtime;
 using StageControl;
+using UniRx;
 using Xunit;
 using V = UnityEngine.Vector2Int;
 
@@ -58,6 +59,22 @@ namespace Tests
             Bump(Me, free[0]); // a number cell: it opens only itself
             var count = UnityEngine.Object.FindObjectsOfType<TMPro.TextMeshProUGUI>().First(t => t.name == "FinishCount");
             Assert.Equal(counts ? "10" : "", count.text);
+        }
+
+        // A bump on a cell that can't be claimed changes nothing: the bots aim only at claimable cells.
+        [Fact]
+        public void BotsBumpOnlyCellsTheyCanClaim()
+        {
+            StartBotGame();
+            int updates = 0, empty = 0;
+            TerritoryManager.I.TerritoryUpdate.Subscribe(_ =>
+            {
+                updates++;
+                if (TerritoryManager.I.beforePlayerDataDff.Count == 0) empty++;
+            });
+            Run("wait 10");
+            Assert.True(updates > 5);
+            Assert.Equal(0, empty);
         }
 
         [Fact]
