@@ -80,7 +80,7 @@ namespace Character
             frickInputProvider.FrickDirectProvider.Subscribe((FrickInputProvider.FlickDirection direction) =>
             {
                 var direct = frickInputProvider.FlickDirectionToVector2(direction);
-                if (direct != Vector2Int.zero)
+                if (direct != Vector2Int.zero && startSignal.Started)
                 {
                     moveMyCharacter(direct);
                 }
