@@ -25,6 +25,16 @@ namespace Tests
         }
 
         // The touch ends on the centre of cell (12, 11) after moving (dx, dy) screen pixels.
+        // Like the keys and the buttons, a flick moves nothing before the game starts.
+        [Fact]
+        public void FlickBeforeTheStartMovesNothing()
+        {
+            Open(mobile: true);
+            Run("play 4", "wait 7", "flick up");
+            Assert.Empty(FrameLoop.Errors);
+            Assert.Empty(CharactersPosManager.I.nowCharaPos);
+        }
+
         [Theory]
         [InlineData(30, -30, FlickDirection.TAP)]
         [InlineData(31, 5, FlickDirection.RIGHT)]
