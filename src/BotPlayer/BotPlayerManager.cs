@@ -17,7 +17,7 @@ namespace BotPlayer
     public class BotPlayerManager : MonoBehaviourPunCallbacks
     {
 
-        public BotPlayerP[] botPlayers { get; private set; }
+        public BotPlayerP[] botPlayers { get; private set; } = new BotPlayerP[0];
         private ICharacterPosMover moveChara;
 
         [SerializeField, Range(0, 100)]
@@ -94,7 +94,7 @@ namespace BotPlayer
             finishEventProvider.GameFinishEvent.Subscribe(_ =>
             {
                 Debug.Log("げーむおわったぜ");
-                // Clients that are not the host never create bots, so the array stays null for
+                // Clients that are not the host never create bots, so the array stays empty for
                 // them.
                 if (botPlayers == null)
                 {
