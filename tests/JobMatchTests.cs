@@ -23,6 +23,17 @@ namespace Tests
             Assert.DoesNotContain("MatchingScreen", Panels());
         }
 
+        // Filled by players before the time-out: choosing starts with no bots made yet.
+        [Fact]
+        public void RoomFilledByPlayersStartsChoosingWithoutBots()
+        {
+            Open();
+            Run("play 2", "wait 1", "join Bob", "wait 3");
+            Assert.Contains("ChoosingPanel", Panels());
+            Assert.Equal(new[] { "Player", "Bob" }, PlayersManager.I.PlayerList.Select(p => p.nickName));
+            Assert.Empty(FrameLoop.Errors);
+        }
+
         [Fact]
         public void J5_DroppedConnectionShowsTheDisconnectPanel()
         {
