@@ -161,17 +161,13 @@ namespace Photon.Pun
         internal static readonly List<Room> Rooms = new List<Room>();
         static readonly List<(int frame, Action handle)> queue = new List<(int, Action)>();
         static bool ticking;
-        static int generation, seenFrame;
+        static int generation;
 
         internal static void Send(Action handle)
         {
-            int now = Time.frameCount;
-            // FrameLoop.Reset drops ticks and restarts the clock; a tick that has missed a frame is gone.
-            if (ticking && (now < seenFrame || now > seenFrame + 1)) { ticking = false; queue.Clear(); }
-            queue.Add((now, handle));
+            queue.Add((Time.frameCount, handle));
             if (ticking) return;
             ticking = true;
-            seenFrame = now;
             int gen = ++generation;
             FrameLoop.AddTick(() => Tick(gen));
         }
@@ -179,7 +175,6 @@ namespace Photon.Pun
         static bool Tick(int gen)
         {
             if (gen != generation) return false;
-            seenFrame = Time.frameCount;
             while (queue.Count > 0 && queue[0].frame < Time.frameCount && gen == generation)
             {
                 var handle = queue[0].handle;
