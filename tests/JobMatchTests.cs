@@ -60,6 +60,20 @@ namespace Tests
             Assert.DoesNotContain("ChoosingPanel", Panels());
         }
 
+        // Nobody chose: the time-out's random picks never share a cell, so choosing ends.
+        [Fact]
+        public void J6_UnchosenPlayersGetDistinctRandomCellsAndChoosingEnds()
+        {
+            Open();
+            Run("play 2", "wait 1", "join Bob", "wait 3");
+            UnityEngine.Random.InitState(3398); // its first two cells are the same
+            Run("wait 10");
+            var starts = PlayersManager.I.PlayerList.Select(p => p.StartPos).ToArray();
+            Assert.All(starts, s => Assert.True(TouchMath.therePos(s)));
+            Assert.NotEqual(starts[0], starts[1]);
+            Assert.DoesNotContain("ChoosingPanel", Panels());
+        }
+
         [Fact]
         public void J7_StageHasItsBombsAwayFromStartsAndPlayersStartOnTheirCells()
         {

@@ -70,6 +70,8 @@ public class ChoosingStartPos : MonoBehaviourPunCallbacks
             Debug.Log("終了");
             int xLen = Realtime.StageParameter.xLength, yLen = Realtime.StageParameter.yLength;
             Debug.Log($"ぷれいやーのかず{PlayersManager.I.PlayerList.Count}");
+            // Picks sent here reach StartPos only through the server, so this loop keeps its own.
+            var picked = new System.Collections.Generic.List<Vector2Int>();
             foreach(var player in PlayersManager.I.PlayerList)
             {
 
@@ -80,7 +82,8 @@ public class ChoosingStartPos : MonoBehaviourPunCallbacks
                     {
                         xPos = UnityEngine.Random.Range(0, xLen);
                         yPos = UnityEngine.Random.Range(0, yLen);
-                    } while (PlayersManager.I.tillStartPos(new Vector2Int(xPos, yPos)));
+                    } while (PlayersManager.I.tillStartPos(new Vector2Int(xPos, yPos)) || picked.Contains(new Vector2Int(xPos, yPos)));
+                    picked.Add(new Vector2Int(xPos, yPos));
 
                     
                     photonView.RPC(nameof(SendStartPosition), RpcTarget.AllViaServer, (byte)player.Id, xPos, yPos);
