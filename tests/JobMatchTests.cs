@@ -54,6 +54,7 @@ namespace Tests
             Assert.Equal(new Vector2Int(-1, -1), me.StartPos);
             Run("click 11 11", "wait 0.1");
             Assert.Equal(new Vector2Int(11, 11), me.StartPos);
+            Assert.Same(me, Me); // the own player is the one in the list
             Assert.Equal('F', Cell(11, 11));
             Run("wait 3");
             Assert.All(PlayersManager.I.PlayerList, p => Assert.True(TouchMath.therePos(p.StartPos)));

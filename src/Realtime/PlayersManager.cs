@@ -77,6 +77,7 @@ public class PlayersManager : Singleton<PlayersManager>
                 PlayerM playerM = new PlayerM(player.ActorNumber, player, this);
                 Plis.Add(playerM);
             }
+            GetMyPlayerM = GetPlayerbyId(PhotonNetwork.LocalPlayer.ActorNumber);//自分もリストの中のもの
             playerlistUpdate.OnNext(Plis);
             Debug.Log($"プレイヤーマネージャーの人数{Plis.Count}");
     }
