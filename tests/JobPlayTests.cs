@@ -1,7 +1,11 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using Character;
 using Host;
 using Realtime;
 using Realtime.Skill;
+using StageControl;
 using UnityEngine;
 using Xunit;
 
@@ -26,7 +30,15 @@ namespace Tests
         {
             StartBotGame();
             Assert.True(Stage.BomPos[9, 11]);
-            Move("aa");
+            Move("a");
+            Run("key a", "wait 0.1");
+            // Mid-bounce, the numbers around the removed bomb lift from their own cells.
+            var numbers = (Dictionary<Vector2Int, SpriteRenderer>)typeof(NumbersView)
+                .GetField("numberSprites", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Find<NumbersView>());
+            var around = TouchMath.AroundPos(new Vector2Int(9, 11)).Where(c => Stage.Numbers[c.x, c.y] > 0 && !Stage.BomPos[c.x, c.y]).ToArray();
+            Assert.NotEmpty(around);
+            Assert.All(around, c => Assert.InRange(numbers[c].transform.position.y - c.y, 0.01f, 0.5f));
+            Run("wait 0.6");
             Assert.Equal('X', Cell(9, 11));
             Assert.False(Stage.BomPos[9, 11]);
             Assert.True(Mine(MyPos.x, MyPos.y));

@@ -47,11 +47,10 @@ public class CellBackgroundManager : MonoBehaviour//マスの背景の陣地と�
                         SpriteRenderer fadeSpriteRen = cellSprite_normal[updatePos.x, updatePos.y];
                         Transform FadeObj = fadeSpriteRen.transform;
                         DOTween.Sequence()
-                        .Append(FadeObj.DOMove(Vector2.one * UnityEngine.Random.Range(-cellFadeAnimeMoveRange, cellFadeAnimeMoveRange), 0.5f))
-                        .Join(FadeObj.DOScale(new Vector3(-0.5f,-0.5f,animationCell_Zpos), 0.5f))
-                        .Join(FadeObj.DOLocalRotate(new Vector3(0f,0f,90f), 0.5f))
-                        .Join(fadeSpriteRen.DOFade(-0.2f, 0.5f))
-                        .SetRelative()
+                        .Append(FadeObj.DOMove(Vector2.one * UnityEngine.Random.Range(-cellFadeAnimeMoveRange, cellFadeAnimeMoveRange), 0.5f).SetRelative())
+                        .Join(FadeObj.DOScale(new Vector3(-0.5f,-0.5f,animationCell_Zpos), 0.5f).SetRelative())
+                        .Join(FadeObj.DOLocalRotate(new Vector3(0f,0f,90f), 0.5f).SetRelative())
+                        .Join(fadeSpriteRen.DOFade(-0.2f, 0.5f).SetRelative())
                         .OnComplete(() => 
                         {
                             //反転

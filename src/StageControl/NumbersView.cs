@@ -161,8 +161,7 @@ namespace StageControl
             // The sprite lifts by 0.5 units relative to its position in 0.2 s, changes sprite at
             // the top, then returns to originalPos in 0.1 s.
             DOTween.Sequence()
-                .Append(numTrans.DOMoveY(0.5f, 0.2f))
-                .SetRelative()
+                .Append(numTrans.DOMoveY(0.5f, 0.2f).SetRelative())
                 .OnComplete(() =>
                 {
                     setSpriterendere.sprite = numSprites.numSprite[num-1];

@@ -101,7 +101,7 @@ namespace DG.Tweening
         }
 
         internal override float Duration => end;
-        internal override void Begin() { if (relative) foreach (var i in items) i.tween.relative = true; }
+        internal override void Begin() { }
         internal override bool Apply(double t)
         {
             if (ease != Ease.Linear && end > 0 && t < end) t = end * Eased(ease, (float)(t / end));
@@ -138,7 +138,7 @@ namespace DG.Tweening
     public static class TweenSettingsExtensions
     {
         public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
-        // End value = start + given; on a Sequence every tween inside it becomes relative.
+        // End value = start + given; as in DOTween, it has no effect on a Sequence.
         public static T SetRelative<T>(this T t) where T : Tween { t.relative = true; return t; }
         public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = Math.Max(0, delay); return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
