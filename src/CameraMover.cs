@@ -32,7 +32,9 @@ public class CameraMover : MonoBehaviour
 
     void pinchTap(float nowDist)
     {
-        // Zero backDist means no earlier reading, so the first pinch only records the distance.
+        // A finger going down starts a new pinch. Zero backDist means no earlier reading of it, so
+        // its first reading only records the distance.
+        if (Input.GetTouch(0).phase == TouchPhase.Began || Input.GetTouch(1).phase == TouchPhase.Began) backDist = 0;
         if (backDist != 0)
         {
             // Fingers spreading lower the size, zooming in: 100 to 140 with Vsensitivity 8 lowers

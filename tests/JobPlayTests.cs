@@ -114,6 +114,8 @@ namespace Tests
             Run("pinch 100 300", "wait 1.1", "drag 0 30");
             Assert.Equal(5, Camera.main.orthographicSize);
             Assert.Equal(11 + 30 * 2 * 5 / 1920f, Camera.main.transform.position.y, 3); // 30 pixels at size 5
+            Run("pinch 200 160"); // a new pinch counts from its own first reading
+            Assert.Equal(10, Camera.main.orthographicSize);
         }
     }
 }
