@@ -216,7 +216,9 @@ namespace BotPlayer
                                 if (beforePathSetPos + 1 < tryValue.Count)
                                 {
                                     newresult.Add(arouPos);
-                                    tryValue = newresult;
+                                    // Copied into the stored list: slot Count-1 must stay free.
+                                    tryValue.Clear();
+                                    tryValue.AddRange(newresult);
                                     succeed = true;
                                 }
                             }
