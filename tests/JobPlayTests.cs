@@ -73,6 +73,21 @@ namespace Tests
             Assert.DoesNotContain("FullSkill", Panels());
         }
 
+        // My bumps set off a bomb whose blast frees the cell a bot stands on: it claims on from there.
+        [Fact]
+        public void J10_ABotLeftOnAFreedCellKeepsClaiming()
+        {
+            StartBotGame(15, 13);
+            Run("key d", "wait 0.3", "key a", "wait 0.3", "key d");
+            var bot = PlayersManager.I.PlayerList.Single(p => p.Id != Me.Id && Owner(Pos(p).x, Pos(p).y) == null);
+            int Cells() => TerritoryManager.I.territoryPlayerDate.Cast<PlayerM>().Count(o => o == bot);
+            int before = Cells();
+            Run("wait 3");
+            Assert.Empty(FrameLoop.Errors);
+            Assert.True(Cells() > before);
+            static Vector2Int Pos(PlayerM p) => CharactersPosManager.I.GetNowPosition(p.Id);
+        }
+
         [Fact]
         public void J12_OwnCellsShowTheirNumbersOthersShowOnlyTheirColour()
         {

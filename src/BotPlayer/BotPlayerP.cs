@@ -86,20 +86,21 @@ namespace BotPlayer
 
                 //エラー回避
                 Vector2Int goalPos = nowPath[nowPath.Length - 1];
-                // Any owner on the goal cell, this bot included, means a new target is needed.
+                // Any owner on the goal cell, this bot included, means a new target is needed, and
+                // so does standing on it (a blast can free the cell under the bot).
                 PlayerM player = territoryInfo[goalPos.x, goalPos.y];
 
                 var ableMovePos = canMovePos;
 
                 // Recomputed every tick because characters and territory change between ticks.
                 var path = GetEmissionPath(startPos, nowPath[nowPath.Length - 1], ableMovePos);
-                if (path == null || player != null)
+                if (path == null || player != null || goalPos == startPos)
                 {
                     bool serch = false;
 
                     // Ring r holds cells at distance r from the bot. The search stops at the first
-                    // ring with a reachable candidate.
-                    for (int r = 0; r < maxCount; r++) //爆発候補地を決める ここは無限ループの可能性のため検索on/offが必要
+                    // ring with a reachable candidate. Ring 0, the bot's own cell, can't be bumped.
+                    for (int r = 1; r < maxCount; r++) //爆発候補地を決める ここは無限ループの可能性のため検索on/offが必要
                     {
                         if (serch)
                         {
