@@ -46,6 +46,19 @@ namespace Tests
             Assert.Contains("[sound] stepOnBomb", Output.ToString());
         }
 
+        // The bomb at 13,13 has two bombs next to it: its cell shows 2 once it is claimed.
+        [Fact]
+        public void J9_ARemovedBombsCellShowsItsCountOnceClaimed()
+        {
+            StartBotGame();
+            Move("wwdd");
+            Assert.False(Stage.BomPos[13, 13]);
+            Run("wait 1");
+            Move("aaaaaaw");
+            Assert.True(Mine(13, 13));
+            Assert.Equal('2', Cell(13, 13));
+        }
+
         [Fact]
         public void J10_BotsClaimCellsAsTimeGoesOn()
         {
@@ -55,6 +68,21 @@ namespace Tests
             var before = bots.Select(Cells).ToArray();
             Run("wait 4");
             Assert.All(bots.Zip(before), b => Assert.True(Cells(b.First) > b.Second));
+        }
+
+        // My bumps set off a bomb whose blast frees the cell a bot stands on: it claims on from there.
+        [Fact]
+        public void J10_ABotLeftOnAFreedCellKeepsClaiming()
+        {
+            StartBotGame(15, 13);
+            Run("key d", "wait 0.3", "key a", "wait 0.3", "key d");
+            var bot = PlayersManager.I.PlayerList.Single(p => p.Id != Me.Id && Owner(Pos(p).x, Pos(p).y) == null);
+            int Cells() => TerritoryManager.I.territoryPlayerDate.Cast<PlayerM>().Count(o => o == bot);
+            int before = Cells();
+            Run("wait 3");
+            Assert.Empty(FrameLoop.Errors);
+            Assert.True(Cells() > before);
+            static Vector2Int Pos(PlayerM p) => CharactersPosManager.I.GetNowPosition(p.Id);
         }
 
         [Fact]
@@ -71,21 +99,6 @@ namespace Tests
             Run("wait 1.1");
             Assert.True(Stage.getBomPosesList().Count > bombs);
             Assert.DoesNotContain("FullSkill", Panels());
-        }
-
-        // My bumps set off a bomb whose blast frees the cell a bot stands on: it claims on from there.
-        [Fact]
-        public void J10_ABotLeftOnAFreedCellKeepsClaiming()
-        {
-            StartBotGame(15, 13);
-            Run("key d", "wait 0.3", "key a", "wait 0.3", "key d");
-            var bot = PlayersManager.I.PlayerList.Single(p => p.Id != Me.Id && Owner(Pos(p).x, Pos(p).y) == null);
-            int Cells() => TerritoryManager.I.territoryPlayerDate.Cast<PlayerM>().Count(o => o == bot);
-            int before = Cells();
-            Run("wait 3");
-            Assert.Empty(FrameLoop.Errors);
-            Assert.True(Cells() > before);
-            static Vector2Int Pos(PlayerM p) => CharactersPosManager.I.GetNowPosition(p.Id);
         }
 
         [Fact]

@@ -121,11 +121,13 @@ namespace StageControl
                 int num = numbers[pos.x, pos.y];
                 NumSpriteUpdater(num, pos, bomPos);
             }
-            // The changed cell is cleared last, overriding anything the loop above drew there.
+            // The changed cell is cleared last, overriding anything the loop above drew there; a
+            // removed bomb's cell then shows its own count.
             if(numberSprites.TryGetValue(updateBompos,out SpriteRenderer spriteRenderer))
             {
                 spriteRenderer.sprite = null;
             }
+            if (!bomPos[updateBompos.x, updateBompos.y]) NumSpriteUpdater(numbers[updateBompos.x, updateBompos.y], updateBompos, bomPos);
         }
         //部分更新
         public void UpdateNumber(Dictionary<Vector2Int, int> numbersInfos, bool[,] bomPos)
