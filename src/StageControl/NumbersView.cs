@@ -205,9 +205,10 @@ namespace StageControl
             SpriteRenderer createSpriteRendere = createNumberObj.GetComponent<SpriteRenderer>();
             numberSprites.Add(pos, createSpriteRendere);
             createSpriteRendere.sprite = num > 0 ? numSprites.numSprite[num - 1] : null;
-            // A new sprite starts at the own-territory depth until NumberZposUpdater sets its
+            // A new sprite starts at the own-territory depth, then NumberZposUpdater sets its
             // place.
             createNumberObj.transform.position = new Vector3(pos.x, pos.y,myTerritory_Zpos);
+            NumberZposUpdater(pos);
             return createSpriteRendere;
         }
 
