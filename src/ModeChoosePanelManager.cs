@@ -8,9 +8,12 @@ public class ModeChoosePanelManager : MonoBehaviour
     [SerializeField] Vector2 HidePos;
     [SerializeField] Vector2 ViewPos;
     [SerializeField]RectTransform ModeChoosePanel;
+    Tween hideTween;
 
     public void OnViewPanel()
     {
+        // A hide still sliding would take the panel back out and deactivate it.
+        hideTween?.Kill();
         ModeChoosePanel.gameObject.SetActive(true);
         ModeChoosePanel.DOAnchorPos(ViewPos,0.5f).SetEase(Ease.OutQuad);
     }
@@ -18,7 +21,7 @@ public class ModeChoosePanelManager : MonoBehaviour
     {
         // Deactivates only after the slide finishes, so the panel stays visible while it moves
         // out.
-        ModeChoosePanel.DOAnchorPos(HidePos,0.5f).SetEase(Ease.OutQuad).OnComplete(()=>ModeChoosePanel.gameObject.SetActive(false));
+        hideTween = ModeChoosePanel.DOAnchorPos(HidePos,0.5f).SetEase(Ease.OutQuad).OnComplete(()=>ModeChoosePanel.gameObject.SetActive(false));
     }
 
     private void Start()

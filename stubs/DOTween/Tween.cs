@@ -1,5 +1,5 @@
 // Stand-in for DOTween's core (DG.Tweening; the asset is not available here): Tween, Tweener, Sequence,
-// DOTween.To/Sequence, Ease, RotateMode and the SetEase/SetRelative/SetDelay/OnComplete settings.
+// DOTween.To/Sequence, Ease, RotateMode, the SetEase/SetRelative/SetDelay/OnComplete settings and Kill.
 // Tweens play on the game clock: each one ticks through FrameLoop.AddTick by Time.deltaTime, reads its
 // start value when it starts playing, moves over its duration with its ease, ends exactly at the
 // target and then runs OnComplete. A tween put into a Sequence is driven by that Sequence only.
@@ -142,5 +142,11 @@ namespace DG.Tweening
         public static T SetRelative<T>(this T t) where T : Tween { t.relative = true; return t; }
         public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = Math.Max(0, delay); return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
+    }
+
+    public static class TweenExtensions
+    {
+        // Stops the tween where it is, without its OnComplete.
+        public static void Kill(this Tween t) => t.done = true;
     }
 }
