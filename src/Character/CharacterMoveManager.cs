@@ -91,7 +91,7 @@ namespace Character
             var prefab = charaPrefabs[id];
 
             var setVector = (Vector3)vector;
-            setVector.z = -11;
+            setVector.z = 0;
 
             var sequence = DOTween.Sequence();
             sequence.Append
