@@ -53,52 +53,52 @@ namespace Audio
 
 
             flagMana.FlagSetEvent.Subscribe(_ => {
-            aoudioMana.PlayAoudi(setFlag);
+            aoudioMana.PlayAudio(setFlag);
             }).AddTo(this);
             flagMana.RemoveFlagEvent.Subscribe(_ => {
-                aoudioMana.PlayAoudi(removeFlag);
+                aoudioMana.PlayAudio(removeFlag);
             }).AddTo(this);
 
             Singleton_PunCallBacks<Character.CharactersPosManager>.I.MyCharaMovePos.Subscribe(pos => {
-                aoudioMana.PlayAoudi(moveCharacter);
+                aoudioMana.PlayAudio(moveCharacter);
             });
 
             territoryMana.MyStepBom.Subscribe(_ => {
-                                aoudioMana.PlayAoudi(stepOnBomb);
+                                aoudioMana.PlayAudio(stepOnBomb);
             }).AddTo(this);
 
             territoryMana.TerritoryUpdate.Subscribe(_ => {
                 // True after exactly one of my newly opened cells has been seen. No cell plays
                 // nothing, one plays OpenCell, and two or more play PluralOpenCell once.
-                var num = false;
+                var oneOpened = false;
                 //同時に複数を踏むと音がなりすぎるので一回のみ再生する
                 foreach (var pos in territoryMana.beforePlayerDataDff) {
                     PlayerM player =territoryMana.territoryPlayerDate[pos.x, pos.y];
                     if (player != null && player.Id == PlayersManager.I.GetMyPlayerM.Id)
                     {
-                        if(num == true)
+                        if(oneOpened)
                         {
-                            aoudioMana.PlayAoudi(PluralOpenCell);
-                            num = false;
+                            aoudioMana.PlayAudio(PluralOpenCell);
+                            oneOpened = false;
                             break;
                         }
                         else
                         {
-                        num = true;
+                        oneOpened = true;
 
                         }
                     }
                 }
-                if (num == true)
+                if (oneOpened)
                 {
-                aoudioMana.PlayAoudi(OpenCell);
+                aoudioMana.PlayAudio(OpenCell);
                 }
             }).AddTo(this);
 
             // skillStatusProvider comes from ISkillJoyStickLimiterObj, so that object needs an
             // ISkillStatusProvider component.
             skillStatusProvider.DoAddBomEvent.Subscribe(_ => {
-                aoudioMana.PlayAoudi(useSkill);
+                aoudioMana.PlayAudio(useSkill);
             }).AddTo(this);
 
         }

@@ -9,7 +9,7 @@ namespace Audio
 
 
         //音を鳴らす
-        public void PlayAoudi(AudioClip clip)
+        public void PlayAudio(AudioClip clip)
         {
             // PlayOneShot layers the clip over any sound already playing instead of cutting it
             // off.
