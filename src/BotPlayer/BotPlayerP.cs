@@ -38,10 +38,10 @@ namespace BotPlayer
                 {
                     for (int y = 0; y < territoryInfo.GetLength(1); y++)
                     {
-                        var tmpPlayer = territoryInfo[x, y];
+                        var owner = territoryInfo[x, y];
 
                         //自分の陣地且つキャラがいない場所
-                        if (tmpPlayer != null && tmpPlayer.Id == myPlayerM.Id && !Singleton_PunCallBacks<CharactersPosManager>.I.nowCharaPos.Values.Any(pos => pos == new Vector2Int(x, y)))
+                        if (owner != null && owner.Id == myPlayerM.Id && !Singleton_PunCallBacks<CharactersPosManager>.I.nowCharaPos.Values.Any(pos => pos == new Vector2Int(x, y)))
                         {
                             posInfo[x, y] = true;
                         }
@@ -96,37 +96,37 @@ namespace BotPlayer
                 var path = GetEmissionPath(startPos, nowPath[nowPath.Length - 1], ableMovePos);
                 if (path == null || player != null || goalPos == startPos)
                 {
-                    bool serch = false;
+                    bool found = false;
 
                     // Ring r holds cells at distance r from the bot. The search stops at the first
                     // ring with a reachable candidate. Ring 0, the bot's own cell, can't be bumped.
                     for (int r = 1; r < maxCount; r++) //爆発候補地を決める ここは無限ループの可能性のため検索on/offが必要
                     {
-                        if (serch)
+                        if (found)
                         {
                             break;
                         }
 
                         //1周するごとにボムの位置候補を変える
-                        Vector2Int[] lastPos = TouchMath.emissionMass_Around(charaMana.nowCharaPos[id], r);
-                        for (int k = 0; k < lastPos.Length; k++)
+                        Vector2Int[] ring = TouchMath.emissionMass_Around(charaMana.nowCharaPos[id], r);
+                        for (int k = 0; k < ring.Length; k++)
                         {
-                            Vector2Int emiPos = lastPos[k];
+                            Vector2Int candidate = ring[k];
 
                             // True when the cell is unowned: a bump claims only unowned cells.
-                            var emisionMath = territoryInfo[emiPos.x, emiPos.y] == null;
+                            var unowned = territoryInfo[candidate.x, candidate.y] == null;
                             // Squared distance 10 rejects an offset of (3,1), which gives 10, but
                             // allows (3,2), which gives 13.
-                            if (!stageValueMana.StageValueDatas.BomPos[emiPos.x, emiPos.y] && emisionMath && !Singleton_PunCallBacks<CharactersPosManager>.I.nowCharaPos.Any(pos => pos.Key != id && (pos.Value - emiPos).sqrMagnitude <= nearCantCaharacterDistance)) //爆破候補地にキャラとボムがいない
+                            if (!stageValueMana.StageValueDatas.BomPos[candidate.x, candidate.y] && unowned && !Singleton_PunCallBacks<CharactersPosManager>.I.nowCharaPos.Any(pos => pos.Key != id && (pos.Value - candidate).sqrMagnitude <= nearCantCaharacterDistance)) //爆破候補地にキャラとボムがいない
                             {
                                 // The target must touch this bot's territory vertically or
                                 // horizontally.
-                                if (TouchMath.AroundPos_VecAndHori(emiPos).Any(pos => territoryInfo[pos.x, pos.y] == myPlayerM))
+                                if (TouchMath.AroundPos_VecAndHori(candidate).Any(pos => territoryInfo[pos.x, pos.y] == myPlayerM))
                                 {
-                                    var nextpath = GetEmissionPath(startPos, emiPos, ableMovePos);
+                                    var nextpath = GetEmissionPath(startPos, candidate, ableMovePos);
                                     if (nextpath != null)
                                     {
-                                        serch = true;
+                                        found = true;
 
                                         nowPath = nextpath;
 
@@ -153,14 +153,12 @@ namespace BotPlayer
             {
                 //発生地点削除
                 pathList.Clear();
-                Vector2Int firstTere = startPos;
-
                 startPosPool.Clear();
-                startPosPool.Add(firstTere);
-                pathList.Add(firstTere, startPosPool);
+                startPosPool.Add(startPos);
+                pathList.Add(startPos, startPosPool);
 
                 // Ends when the target is reached or a full pass adds nothing.
-                while (!pathList.TryGetValue(target, out var tryValue))
+                while (!pathList.ContainsKey(target))
                 {
                     if (!pathList.Values.Any(result => TryPathList(result)))
                     {
@@ -182,15 +180,15 @@ namespace BotPlayer
                 //経路を1マス延ばす
                 bool TryPathList(List<Vector2Int> tryPath)
                 {
-                    var beforePathSetPos = tryPath.Count;//現在の経路の長さ
+                    var pathLength = tryPath.Count;//現在の経路の長さ
 
                     bool succeed = false;
                     //方向転換に使う候補地
                     //キャラが侵入不可地点は絶対除外
-                    foreach (var arouPos in TouchMath.AroundPos_VecAndHori(tryPath[beforePathSetPos - 1]))
+                    foreach (var aroundPos in TouchMath.AroundPos_VecAndHori(tryPath[pathLength - 1]))
                     {
                         //mapの範囲内 && 侵入不能な位置ではない
-                        if ((TouchMath.therePos(arouPos) && ableMovePos[arouPos.x, arouPos.y]) || (arouPos == target))
+                        if ((TouchMath.therePos(aroundPos) && ableMovePos[aroundPos.x, aroundPos.y]) || (aroundPos == target))
                         {
                             // Grows the pool by 1024 lists. Existing lists carry over, and later
                             // calls keep using the larger array.
@@ -207,27 +205,27 @@ namespace BotPlayer
                             }
                             // The start uses startPosPool, so key n takes slot n-1. Slot Count-1
                             // is always still unused in this call.
-                            var newresult = candidatePosPool[pathList.Count - 1];//pathListがvalueになる
-                            newresult.Clear();
+                            var newPath = candidatePosPool[pathList.Count - 1];//pathListがvalueになる
+                            newPath.Clear();
 
-                            newresult.AddRange(tryPath);
-                            if (pathList.TryGetValue(arouPos, out var tryValue))//次の移動候補地が存在済み子の歩数かより小さいなら更新する
+                            newPath.AddRange(tryPath);
+                            if (pathList.TryGetValue(aroundPos, out var storedPath))//次の移動候補地が存在済み子の歩数かより小さいなら更新する
                             {
                                 //近い場合は更新
-                                if (beforePathSetPos + 1 < tryValue.Count)
+                                if (pathLength + 1 < storedPath.Count)
                                 {
-                                    newresult.Add(arouPos);
+                                    newPath.Add(aroundPos);
                                     // Copied into the stored list: slot Count-1 must stay free.
-                                    tryValue.Clear();
-                                    tryValue.AddRange(newresult);
+                                    storedPath.Clear();
+                                    storedPath.AddRange(newPath);
                                     succeed = true;
                                 }
                             }
                             else //未発生地点 →候補リストに追加
                             {
-                                newresult.Add(arouPos);
+                                newPath.Add(aroundPos);
 
-                                pathList.Add(arouPos, newresult);
+                                pathList.Add(aroundPos, newPath);
                                 succeed = true;
                             }
 
@@ -245,8 +243,6 @@ namespace BotPlayer
         /// <summary>
         /// Disposing stops the bot's movement ticks.
         /// </summary>
-        public IDisposable disposable_moveBot { get => _disposable_moveBot; set => _disposable_moveBot = value; }
-
-        private IDisposable _disposable_moveBot;
+        public IDisposable disposable_moveBot { get; set; }
     }
 }

@@ -19,7 +19,7 @@ namespace BotPlayer
         private IDisposable disposable;
 
         //決めた人数（位置）
-        private int setedPnum;
+        private int chosenCount;
 
         private void Start()
         {
@@ -53,7 +53,7 @@ namespace BotPlayer
 
                 Debug.Log("botのかず" + botPMana.botPlayers.Length);
                 // The chain stops once every bot has sent a position.
-                if (setedPnum >= botPMana.botPlayers.Length)
+                if (chosenCount >= botPMana.botPlayers.Length)
                 {
                     return;
                 }
@@ -61,10 +61,10 @@ namespace BotPlayer
                 int x = UnityEngine.Random.Range(0, StageParameter.xLength);
                 int y = UnityEngine.Random.Range(0, StageParameter.yLength);
 
-                choosingMana.SendChoosingPos(botPMana.botPlayers[setedPnum].myPlayerM.Id, new Vector2Int(x, y));//同じ座標は入力できない
+                choosingMana.SendChoosingPos(botPMana.botPlayers[chosenCount].myPlayerM.Id, new Vector2Int(x, y));//同じ座標は入力できない
 
                 // Advance before rescheduling so the next timer handles the next bot.
-                setedPnum++;
+                chosenCount++;
                 Debug.Log("流石に来るよね");
                 setChooseProcess();
             }).AddTo(this);
