@@ -40,7 +40,7 @@ public class CameraCharacterFollow : MonoBehaviour
 
                // Each position report starts a new one-second move toward the target.
                camTrans.DOMove(nowDestination, 1);
-            }).AddTo(this);;
+            }).AddTo(this);
     }
    
 

@@ -8,19 +8,19 @@ public class CameraMover : MonoBehaviour
     [SerializeField] TapGameControl tapManeger;
     float backDist;
 
-    float vMin = 5;
-    float vMax = 50;
-    float Vsensitivity = 8;
-    float v;
+    float minCamSize = 5;
+    float maxCamSize = 50;
+    float pinchSensitivity = 8;
+    float camSize;
     void Start()
     {
         cam = Camera.main;
-        v = cam.orthographicSize;
+        camSize = cam.orthographicSize;
 
         tapManeger.pinchObservable.Subscribe(
-            (move) =>
+            (dist) =>
             {
-                pinchTap(move);
+                pinchTap(dist);
             });
 
         tapManeger.FingerDistance.Subscribe(
@@ -37,21 +37,21 @@ public class CameraMover : MonoBehaviour
         if (Input.GetTouch(0).phase == TouchPhase.Began || Input.GetTouch(1).phase == TouchPhase.Began) backDist = 0;
         if (backDist != 0)
         {
-            // Fingers spreading lower the size, zooming in: 100 to 140 with Vsensitivity 8 lowers
-            // v by 5.
-            v += (backDist - nowDist) / Vsensitivity;
+            // Fingers spreading lower the size, zooming in: 100 to 140 with pinchSensitivity 8 lowers
+            // the size by 5.
+            camSize += (backDist - nowDist) / pinchSensitivity;
         }
 
-        if (v > vMax)
+        if (camSize > maxCamSize)
         {
-            v = vMax;
+            camSize = maxCamSize;
         }
-        else if (v < vMin)
+        else if (camSize < minCamSize)
         {
-            v = vMin;
+            camSize = minCamSize;
         }
 
-        cam.orthographicSize = v;
+        cam.orthographicSize = camSize;
 
         backDist = nowDist;
     }
