@@ -17,7 +17,7 @@ namespace Character
         [SerializeField] private GameObject charaPrefab;
         [SerializeField] private StartSignal startSignal;
 
-        private Dictionary<int, Transform> charaPrefabs = new Dictionary<int, Transform>(32);
+        private Dictionary<int, Transform> charaTransforms = new Dictionary<int, Transform>(32);
         public bool AnimatingMyChara
         {
             get;
@@ -32,18 +32,18 @@ namespace Character
                 foreach (var p in Singleton<PlayersManager>.I.PlayerList.ToArray())
                 {
                     int characterId = p.CharacterSkinId;
-                    var prefab = Instantiate(charaPrefab);
+                    var chara = Instantiate(charaPrefab);
 
-                    prefab.transform.position = new Vector3(p.StartPos.x, p.StartPos.y, -11);
+                    chara.transform.position = new Vector3(p.StartPos.x, p.StartPos.y, -11);
 
-                    prefab.GetComponent<SpriteRenderer>().sprite = characterSprites.Characters[characterId];
+                    chara.GetComponent<SpriteRenderer>().sprite = characterSprites.Characters[characterId];
 
                     if (!p.isMine)
                     {
-                        prefab.transform.GetChild(0).GetComponent<TextMeshPro>().text = p.nickName;
+                        chara.transform.GetChild(0).GetComponent<TextMeshPro>().text = p.nickName;
                     }
 
-                    charaPrefabs.Add(p.Id, prefab.transform);
+                    charaTransforms.Add(p.Id, chara.transform);
                 }
             }).AddTo(this);
         }
@@ -54,16 +54,16 @@ namespace Character
             var setPos = (Vector3)pos;
             setPos.z = -11;
        
-            var prefab = charaPrefabs[id];
+            var chara = charaTransforms[id];
 
             var sequence = DOTween.Sequence();
-            sequence.Append(prefab.
+            sequence.Append(chara.
                 DOMove(setPos, 0.3f)
                 .SetEase(Ease.OutQuad)
 
-                ).Join(prefab.DOScale(new Vector3(0.8f, 0.8f, 1f), 0.3f)
+                ).Join(chara.DOScale(new Vector3(0.8f, 0.8f, 1f), 0.3f)
 
-                ).Append(prefab.DOScale(new Vector3(1f, 1f, 1f), 0.3f));
+                ).Append(chara.DOScale(new Vector3(1f, 1f, 1f), 0.3f));
             
 
 
@@ -76,29 +76,29 @@ namespace Character
             var setPos = (Vector3)pos;
             setPos.z = -11;
 
-            var prefab = charaPrefabs[id];
+            var chara = charaTransforms[id];
 
             var sequence =DOTween.Sequence();
-            sequence.Append(prefab.DOLocalJump(prefab.position,0.5f,1,0.5f).SetEase(Ease.OutQuad)).
-                Append(prefab.DOMove(setPos,1).SetEase(Ease.OutQuad))
-                .Join(prefab.DORotate(new Vector3(0, 0, 360), 1, RotateMode.WorldAxisAdd));
+            sequence.Append(chara.DOLocalJump(chara.position,0.5f,1,0.5f).SetEase(Ease.OutQuad)).
+                Append(chara.DOMove(setPos,1).SetEase(Ease.OutQuad))
+                .Join(chara.DORotate(new Vector3(0, 0, 360), 1, RotateMode.WorldAxisAdd));
 
             checkMyCharaAnimated(id, sequence);
         }
 
         public void DoStayRushMove(int id,Vector2 vector)
         {
-            var prefab = charaPrefabs[id];
+            var chara = charaTransforms[id];
 
             var setVector = (Vector3)vector;
             setVector.z = 0;
 
             var sequence = DOTween.Sequence();
             sequence.Append
-                (prefab.DOMove(setVector * 0.3f, 0.3f)
+                (chara.DOMove(setVector * 0.3f, 0.3f)
                   .SetRelative()).
                 Append
-                (prefab.DOMove(setVector * -0.3f, 0.3f)
+                (chara.DOMove(setVector * -0.3f, 0.3f)
                     .SetRelative());
 
             checkMyCharaAnimated(id, sequence);
@@ -107,10 +107,10 @@ namespace Character
         //ゲーム終了時，画面から閉じるように退場
         public void DoMoveClose(int id)
         {        
-            var prefab = charaPrefabs[id];
+            var chara = charaTransforms[id];
             var sequence = DOTween.Sequence();
-            sequence.Append(prefab.DOMoveY(3, 2).SetRelative())
-                .Join(prefab.DOScaleX(0, 2)).Join(prefab.GetComponent<SpriteRenderer>().DOFade(endValue : 0, duration : 2))
+            sequence.Append(chara.DOMoveY(3, 2).SetRelative())
+                .Join(chara.DOScaleX(0, 2)).Join(chara.GetComponent<SpriteRenderer>().DOFade(endValue : 0, duration : 2))
                ;
         }
 

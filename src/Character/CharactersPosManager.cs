@@ -26,7 +26,7 @@ namespace Character
         [SerializeField] float operationInterval;
         bool IntervalFlag = true;
 
-        private ICharacterMoveManager charaCterMove;
+        private ICharacterMoveManager charaMove;
         private ICharacterEventMover charaEventAnime;
 
         private PlayerM myPlayerM;
@@ -51,14 +51,14 @@ namespace Character
         {
             finishEventProvider = finishJudgeProviderObj.GetComponent<Game.Finish.IFinishEventProvider>();
             sendTapPos = GetComponent<ISendTapPosition>();
-            charaCterMove = GetComponent<ICharacterMoveManager>();
+            charaMove = GetComponent<ICharacterMoveManager>();
             charaEventAnime = GetComponent<ICharacterEventMover>();
             startSignal.GameStart.Subscribe(_ =>
             {
                 myPlayerM = Singleton<PlayersManager>.I.GetMyPlayerM;
                 foreach(var player in Singleton<PlayersManager>.I.PlayerList.ToArray())
                 {
-                    nowCharaPos.Add(player.Id, new Vector2Int(player.StartPos.x, player.StartPos.y));
+                    nowCharaPos.Add(player.Id, player.StartPos);
 
                     if (myPlayerM.Id == player.Id)
                     {
@@ -185,17 +185,17 @@ namespace Character
 
             if (StageControl.TouchMath.therePos(pos))
             {
-                var selectTarget = territoryMana.territoryPlayerDate[pos.x, pos.y];
-                if (selectTarget == null || (selectTarget != null && selectTarget.Id != id))
+                var owner = territoryMana.territoryPlayerDate[pos.x, pos.y];
+                if (owner == null || owner.Id != id)
                 {
-                    charaCterMove.DoStayRushMove(id, diffPos);
+                    charaMove.DoStayRushMove(id, diffPos);
                     sendTapPos.SendPos(id,pos);
 
                     return;
                 }
                 else
                 {
-                    charaCterMove.DoMoveCharacter(id, pos);
+                    charaMove.DoMoveCharacter(id, pos);
                     nowCharaPos[id] = pos;
 
                     if (id == myPlayerM.Id)
@@ -213,14 +213,14 @@ namespace Character
             var complete = false;
             for (int i = StageParameter.stepBomEmissionSize; i < maxSerch && !complete; i++)
             {   
-                var poss = TouchMath.emissionMass_Around(pos, i);
-                foreach (var p in poss)
+                var ring = TouchMath.emissionMass_Around(pos, i);
+                foreach (var p in ring)
                 {
-                    var index = territoryMana.territoryPlayerDate[p.x, p.y];
-                    if(index != null && index.Id == id)
+                    var owner = territoryMana.territoryPlayerDate[p.x, p.y];
+                    if(owner != null && owner.Id == id)
                     {
                         nowCharaPos[id] = p;
-                        charaCterMove.DoMoveStepBom(id, p);
+                        charaMove.DoMoveStepBom(id, p);
                         if (id == myPlayerM.Id)
                         {
                             myCharaMovePos.OnNext(p);
