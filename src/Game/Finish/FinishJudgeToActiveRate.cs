@@ -61,19 +61,19 @@ namespace Game.Finish
                 .Where(_ => !willFinish)
                 .Subscribe(_ => 
                 {
-                    int alivePosCount = 0;
+                    int ownedCellCount = 0;
                     PlayerM[,] territoryMap = territoryMana.territoryPlayerDate;
                     
                     for (int x = territoryMap.GetLowerBound(0);x <= territoryMap.GetUpperBound(0); x++){
                         for (int y = territoryMap.GetLowerBound(1); y <= territoryMap.GetUpperBound(1); y++){
                             if (!(territoryMap[x, y] is null))
                             {
-                                alivePosCount++;
+                                ownedCellCount++;
                             }
                         }
                     }
 
-                    if((float)alivePosCount/(StageParameter.xLength*StageParameter.yLength) >= GameFinishToFillMassRate)
+                    if((float)ownedCellCount/(StageParameter.xLength*StageParameter.yLength) >= GameFinishToFillMassRate)
                     {
                         willFinish = true;
                         afterFewSecondsFinis.OnNext(fewSecondFinish);

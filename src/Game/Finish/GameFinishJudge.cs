@@ -27,7 +27,7 @@ namespace Game.Finish
             private set;
         }
 
-        private bool stageSleeped;
+        private bool territoryGrew;
 
         public IObservable<Unit> GameFinishEvent
         {
@@ -89,7 +89,7 @@ namespace Game.Finish
                 
                     if(territoryMana.territoryPlayerDate[t.x,t.y] != null && territoryMana.territoryPlayerDate[t.x, t.y].Id == Singleton<PlayersManager>.I.GetMyPlayerM.Id)
                     {
-                        stageSleeped = true;
+                        territoryGrew = true;
                     }
                 }
                
@@ -99,13 +99,13 @@ namespace Game.Finish
                 .Where(_ => startSignal.Started && !GameFinished)
                 .Subscribe(_ =>
             {
-                if(!stageSleeped)
+                if(!territoryGrew)
                 {
                     GameFinished = true;
                     afterFewSecondsFinis.OnNext(0);
                     gameFinish.OnNext(Unit.Default);
                 }
-                stageSleeped = false;
+                territoryGrew = false;
             }).AddTo(this);
         }
 

@@ -1,7 +1,6 @@
 using System;
 using UniRx;
 using UnityEngine;
-using static Game.TouchManager.FrickInputProvider;
 
 namespace Game.TouchManager
 {
@@ -21,8 +20,8 @@ namespace Game.TouchManager
         [SerializeField] Vector2 FlickMinRange = new Vector2(30, 30);
         Camera cam;
         bool withOutMobile;
-        Vector2 InputSTART;//入力位置開始.
-        Vector2 InputEND;//入力終了位置.
+        Vector2 inputStart;//入力位置開始.
+        Vector2 inputEnd;//入力終了位置.
         /// <summary>
         /// NONE and TAP map to zero.
         /// </summary>
@@ -64,12 +63,12 @@ namespace Game.TouchManager
                     Touch t = Input.touches[0];
                     if (t.phase == TouchPhase.Began)
                     {
-                        InputSTART = t.position;
+                        inputStart = t.position;
                     }
                     else if (t.phase == TouchPhase.Ended)
                     {
-                        InputEND = t.position;
-                        FlickCLC();
+                        inputEnd = t.position;
+                        JudgeFlick();
                     }
                 }
                 else
@@ -80,27 +79,27 @@ namespace Game.TouchManager
         }
 
         //フリック入力の処理.
-         void FlickCLC()
+         void JudgeFlick()
         {
             // Absolute distance moved along each axis.
-            Vector2 spanV = new Vector2((new Vector3(InputEND.x, 0, 0) - new Vector3(InputSTART.x, 0, 0)).magnitude, (new Vector3(0, InputEND.y, 0) - new Vector3(0, InputSTART.y, 0)).magnitude);
+            Vector2 span = new Vector2(Mathf.Abs(inputEnd.x - inputStart.x), Mathf.Abs(inputEnd.y - inputStart.y));
 
 
             // Movement within FlickMinRange on both axes is a tap. Otherwise the larger axis wins,
             // and equal spans count as vertical. From (100,100), ending at (160,120) is RIGHT, and
             // ending at (110,115) is a tap with the default 30 by 30.
-            if (spanV.x <= FlickMinRange.x && spanV.y <= FlickMinRange.y)
+            if (span.x <= FlickMinRange.x && span.y <= FlickMinRange.y)
             {
-                // The tap position comes from Input.mousePosition, not InputEND.
+                // The tap position comes from Input.mousePosition, not inputEnd.
                 var p = (Vector2)Input.mousePosition;
                 screenTapPosProvider.OnNext(p);
                 screenTapMassProvider.OnNext(PosToMass(p));
                 frickDirectProvider.OnNext(FlickDirection.TAP);
             }
-            else if (spanV.x > spanV.y)
+            else if (span.x > span.y)
             {
                 //横フリック           
-                float value = Mathf.Sign(InputEND.x - InputSTART.x);
+                float value = Mathf.Sign(inputEnd.x - inputStart.x);
                 if (value > 0)
                 {
                     frickDirectProvider.OnNext(FlickDirection.RIGHT);
@@ -113,7 +112,7 @@ namespace Game.TouchManager
             else
             {
                 //縦フリック.
-                float value = Mathf.Sign(InputEND.y - InputSTART.y);
+                float value = Mathf.Sign(inputEnd.y - inputStart.y);
                 // Screen y grows upward, so UP means the finger moved up the screen.
                 if (value > 0)
                 {
@@ -130,11 +129,11 @@ namespace Game.TouchManager
         }
 
          /// <summary>
-         /// Clears only the start point; InputEND is overwritten at each touch end.
+         /// Clears only the start point; inputEnd is overwritten at each touch end.
          /// </summary>
          void ResetParameter()
         {
-            InputSTART = Vector2.zero;
+            inputStart = Vector2.zero;
         }
 
         /// <summary>

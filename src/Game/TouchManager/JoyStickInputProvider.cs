@@ -9,10 +9,10 @@ namespace Game.TouchManager
     {
         private Subject<Vector2Int> fingerOutToMassDiff = new Subject<Vector2Int>();
         public IObservable<Vector2Int> FingerOutToMassDiff => fingerOutToMassDiff;
-        private Vector2Int oneBeforeDirection;
+        private Vector2Int lastDirection;
         Subject<Vector2> fingerDiffPos = new Subject<Vector2>();
         public IObservable<Vector2> FingerPosUpdater => fingerDiffPos;
-        bool UseingJoyStick;
+        bool usingJoyStick;
         /// <summary>
         /// On release, emits the rounded direction that Update stored in the last held frame, not
         /// one read at release. With no held frame since the press, it repeats the previous value,
@@ -22,23 +22,23 @@ namespace Game.TouchManager
         {
             Singleton<UsingUICheckManager>.I.OnUsingButtons();
             base.OnPointerUp(eventData);
-            UseingJoyStick = false;
-            fingerOutToMassDiff.OnNext(oneBeforeDirection);
+            usingJoyStick = false;
+            fingerOutToMassDiff.OnNext(lastDirection);
         }
         public override void OnPointerDown(PointerEventData eventData)
         {
             Singleton<UsingUICheckManager>.I.OnUsingButtons();
             base.OnPointerDown(eventData);
-            UseingJoyStick = true;
+            usingJoyStick = true;
         }
 
         void Update()
         {
-            if (UseingJoyStick)
+            if (usingJoyStick)
             {
                 // Rounds each axis to the nearest integer, e.g. (0.6, -0.3) gives (1, 0).
                 // fingerDiffPos gets the unrounded value on every held frame.
-                oneBeforeDirection = Vector2Int.RoundToInt(Direction * DirectValueSensitivity);
+                lastDirection = Vector2Int.RoundToInt(Direction * DirectValueSensitivity);
                 fingerDiffPos.OnNext(Direction * DirectValueSensitivity);
             }
         }
