@@ -36,19 +36,19 @@ public class MatchingScreen : MonoBehaviour
                 // Each tick shows one more trailing character, wrapping to one after the full
                 // string: "abc" gives "c", "bc", "abc", "c". An empty matchingLoadAnimeText makes
                 // Substring throw.
-                int animeNum=matchingLoadAnimeText.Length-matchingLoadAnime.text.Length-1;
-                if(animeNum==-1)animeNum=matchingLoadAnimeText.Length-1;
+                int startIndex=matchingLoadAnimeText.Length-matchingLoadAnime.text.Length-1;
+                if(startIndex==-1)startIndex=matchingLoadAnimeText.Length-1;
 
-                matchingLoadAnime.text = matchingLoadAnimeText.Substring(animeNum);
+                matchingLoadAnime.text = matchingLoadAnimeText.Substring(startIndex);
 
             }).AddTo(this);
 
 
 
         PlayersManager.I.PlayerlistUpdate.Subscribe(
-            (pLis) =>
+            (players) =>
             {
-                statusText.text=string.Format("{0}({1}/{2})",matchingText,pLis.Count,MatchingParameter.MaxPlayerNum);
+                statusText.text=string.Format("{0}({1}/{2})",matchingText,players.Count,MatchingParameter.MaxPlayerNum);
                 
             }).AddTo(this);
 

@@ -38,29 +38,29 @@ public class CellBackgroundManager : MonoBehaviour//マスの背景の陣地と�
                 PlayerM[,] playerDatas = territoryMana.territoryPlayerDate;
                 foreach (Vector2Int updatePos in territoryMana.beforePlayerDataDff)
                 {
-                    PlayerM cellInfo = playerDatas[updatePos.x, updatePos.y];
-                    if(cellInfo == null){
+                    PlayerM owner = playerDatas[updatePos.x, updatePos.y];
+                    if(owner == null){
                         cellSprite_normal[updatePos.x, updatePos.y].sprite = normalCell;
                     }else{
-                        cellSprite_territory[updatePos.x, updatePos.y].sprite = territorySprites[cellInfo.backColorCode];
+                        cellSprite_territory[updatePos.x, updatePos.y].sprite = territorySprites[owner.backColorCode];
                         //新しい領域が出来た
                         SpriteRenderer fadeSpriteRen = cellSprite_normal[updatePos.x, updatePos.y];
-                        Transform FadeObj = fadeSpriteRen.transform;
+                        Transform fadeTrans = fadeSpriteRen.transform;
                         DOTween.Sequence()
-                        .Append(FadeObj.DOMove(Vector2.one * UnityEngine.Random.Range(-cellFadeAnimeMoveRange, cellFadeAnimeMoveRange), 0.5f).SetRelative())
-                        .Join(FadeObj.DOScale(new Vector3(-0.5f,-0.5f,animationCell_Zpos), 0.5f).SetRelative())
-                        .Join(FadeObj.DOLocalRotate(new Vector3(0f,0f,90f), 0.5f).SetRelative())
+                        .Append(fadeTrans.DOMove(Vector2.one * UnityEngine.Random.Range(-cellFadeAnimeMoveRange, cellFadeAnimeMoveRange), 0.5f).SetRelative())
+                        .Join(fadeTrans.DOScale(new Vector3(-0.5f,-0.5f,animationCell_Zpos), 0.5f).SetRelative())
+                        .Join(fadeTrans.DOLocalRotate(new Vector3(0f,0f,90f), 0.5f).SetRelative())
                         .Join(fadeSpriteRen.DOFade(-0.2f, 0.5f).SetRelative())
                         .OnComplete(() => 
                         {
                             //反転
                             Vector3 pos = (Vector2)updatePos;
                             pos.z = animationCell_Zpos;
-                            FadeObj.position = pos;
-                            FadeObj.localScale = Vector3.one;
-                            FadeObj.localEulerAngles = Vector3.zero;
+                            fadeTrans.position = pos;
+                            fadeTrans.localScale = Vector3.one;
+                            fadeTrans.localEulerAngles = Vector3.zero;
                             fadeSpriteRen.color = Color.white;
-                            fadeSpriteRen.sprite = territorySprites[cellInfo.backColorCode];
+                            fadeSpriteRen.sprite = territorySprites[owner.backColorCode];
                         });
                     }
                 }
@@ -72,12 +72,12 @@ public class CellBackgroundManager : MonoBehaviour//マスの背景の陣地と�
              for(int j = 0; j < y; j++){
                  Vector3 animationBackPos = new Vector3(i,j,animationCell_Zpos); //新しいマスの取得時のアニメはこっち
                  Vector3 backPos = new Vector3(i,j,backgrroundCell_Zpos);//地面はこっち
-                 SpriteRenderer LilRen = Instantiate(cellSpritePrefab);
-                 LilRen.transform.position = animationBackPos;
-                 SpriteRenderer LorRen = Instantiate(territorySpritePrefab);
-                 LorRen.transform.position = backPos;
-                 cellSprite_normal[i,j] = LilRen;
-                 cellSprite_territory[i,j] = LorRen;
+                 SpriteRenderer cellRen = Instantiate(cellSpritePrefab);
+                 cellRen.transform.position = animationBackPos;
+                 SpriteRenderer territoryRen = Instantiate(territorySpritePrefab);
+                 territoryRen.transform.position = backPos;
+                 cellSprite_normal[i,j] = cellRen;
+                 cellSprite_territory[i,j] = territoryRen;
              }
          }
      }

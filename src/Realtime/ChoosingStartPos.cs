@@ -63,7 +63,7 @@ public class ChoosingStartPos : MonoBehaviourPunCallbacks
         }).AddTo(this);
 
         //時間になったら選択を終了して、初期ポジションをランダムで決定するように要求
-        var DisGettingPos = Observable.Timer(TimeSpan.FromMilliseconds(afterTime)).Subscribe(_ => 
+        Observable.Timer(TimeSpan.FromMilliseconds(afterTime)).Subscribe(_ => 
         {
             Debug.Log("最初のポジションの選択イベント停止");
             tapPosDis.Dispose();//タップしたらとかもうできないよ
@@ -82,7 +82,7 @@ public class ChoosingStartPos : MonoBehaviourPunCallbacks
                     {
                         xPos = UnityEngine.Random.Range(0, xLen);
                         yPos = UnityEngine.Random.Range(0, yLen);
-                    } while (PlayersManager.I.tillStartPos(new Vector2Int(xPos, yPos)) || picked.Contains(new Vector2Int(xPos, yPos)));
+                    } while (PlayersManager.I.IsStartPosTaken(new Vector2Int(xPos, yPos)) || picked.Contains(new Vector2Int(xPos, yPos)));
                     picked.Add(new Vector2Int(xPos, yPos));
 
                     
@@ -101,7 +101,7 @@ public class ChoosingStartPos : MonoBehaviourPunCallbacks
             //まだ選択していない
             if(pm != null && pm.StartPos == new Vector2Int(-1,-1) && TouchMath.therePos(startPos))
             {
-                if(!PlayersManager.I.tillStartPos(startPos))//どのプレイヤーも被ってない
+                if(!PlayersManager.I.IsStartPosTaken(startPos))//どのプレイヤーも被ってない
                 {
                     Debug.Log($"playerID{Id}x:{x}y:{y}");
                     PlayersManager.I.SetStartPos(Id, startPos);
@@ -130,8 +130,7 @@ public class ChoosingStartPos : MonoBehaviourPunCallbacks
     [PunRPC] private void StartChoice(int StartTimeStamp)//全員から初期タップを受け付けるようにする
     {
         //マッチング完了してゲーム始まるマスタークライアントの時間
-       int ai = StartTimeStamp - PhotonNetwork.ServerTimestamp;
-        ChoosingStart(ai + chooseTime * 1000);
+        ChoosingStart(StartTimeStamp - PhotonNetwork.ServerTimestamp + chooseTime * 1000);
     }
 
     public void SendChoosingPos(int Id, Vector2Int pos)

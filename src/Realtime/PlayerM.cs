@@ -40,9 +40,9 @@ public class PlayerM
 
     int getNotUseSkinCode(){
         var nowPlayerList = playerMana.PlayerList.ToArray();
-        for(int ai = 0; ai < StageParameter.skinNum ;ai++){
-            if(nowPlayerList.All(p => p.CharacterSkinId != ai)){
-                return ai;
+        for(int i = 0; i < StageParameter.skinNum ;i++){
+            if(nowPlayerList.All(p => p.CharacterSkinId != i)){
+                return i;
             }
         }
         return -1;

@@ -8,12 +8,12 @@ using Photon.Realtime;
 namespace Realtime{
 public class PlayersManager : Singleton<PlayersManager>
 {
-    List<PlayerM> Plis = new List<PlayerM>();
+    List<PlayerM> playerList = new List<PlayerM>();
     Subject<List<PlayerM>> playerlistUpdate = new Subject<List<PlayerM>>();
     public IObservable<List<PlayerM>> PlayerlistUpdate => playerlistUpdate;
     public PlayerM GetMyPlayerM { get; private set; }
     [SerializeField] PlayerEnterEventProvider playerEnterEvent;
-    public List<PlayerM> PlayerList => Plis;
+    public List<PlayerM> PlayerList => playerList;
     void Start()
     {
         playerEnterEvent.OnPlayerEnteredRoom_.Subscribe(player => 
@@ -31,29 +31,29 @@ public class PlayersManager : Singleton<PlayersManager>
     //結遠久的に自分にもこの処理が走る可能性ある
     public void AddPlayer(PlayerM player)
     {
-        Debug.Log($"addPlayer{player.Id}pCount{Plis.Count}");
-        Plis.Add(player);
-        playerlistUpdate.OnNext(Plis);
+        Debug.Log($"addPlayer{player.Id}pCount{playerList.Count}");
+        playerList.Add(player);
+        playerlistUpdate.OnNext(playerList);
     }
     public PlayerM GetPlayerbyId(int Id)
     {
-        return Plis.Find(p => p.Id == Id);
+        return playerList.Find(p => p.Id == Id);
     }
 
     public void SetStartPos(int id,Vector2Int pos)
     {
-        Plis.Find(p => p.Id == id).StartPos = pos;
+        playerList.Find(p => p.Id == id).StartPos = pos;
     }
 
     public Vector2Int[] AllStartPos()
     {
-        return Plis.Select(p => p.StartPos).ToArray();
+        return playerList.Select(p => p.StartPos).ToArray();
     }
 
-    public bool tillStartPos(Vector2Int checkPos)
+    public bool IsStartPosTaken(Vector2Int checkPos)
     {
         Debug.Log("バグりませんように");
-        return AllStartPos().Any(tillStartPos => checkPos == tillStartPos);
+        return AllStartPos().Any(startPos => checkPos == startPos);
     }
 
     //誰かがルームに入ってきた時　親と子で処理が違うとダルい
@@ -69,17 +69,17 @@ public class PlayersManager : Singleton<PlayersManager>
 
     //PlayerMを最新にする
     void PlayerLisAllUpdate(){
-        Player[] allPlayer = PhotonNetwork.PlayerList;
-        Plis.Clear();
-            for (int ai = 0; ai < allPlayer.Length;ai++)
+        Player[] allPlayers = PhotonNetwork.PlayerList;
+        playerList.Clear();
+            for (int i = 0; i < allPlayers.Length;i++)
             {
-                var player = allPlayer[ai];
+                var player = allPlayers[i];
                 PlayerM playerM = new PlayerM(player.ActorNumber, player, this);
-                Plis.Add(playerM);
+                playerList.Add(playerM);
             }
             GetMyPlayerM = GetPlayerbyId(PhotonNetwork.LocalPlayer.ActorNumber);//自分もリストの中のもの
-            playerlistUpdate.OnNext(Plis);
-            Debug.Log($"プレイヤーマネージャーの人数{Plis.Count}");
+            playerlistUpdate.OnNext(playerList);
+            Debug.Log($"プレイヤーマネージャーの人数{playerList.Count}");
     }
     //自分がルームに入ってきたらその方を新しくリストに登録する 
     void OnJoinedRoom() 

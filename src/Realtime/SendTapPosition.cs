@@ -24,7 +24,7 @@ namespace Realtime
 
         public static void OnlineBomSet(this Room room,bool[,] bom)
         {
-            roomHash[bomPosKey] = arrayTrans(bom);
+            roomHash[bomPosKey] = bom.arrayTrans_bom();
             room.SetCustomProperties(roomHash);
             Debug.Log("カスタムプロパティをセットしました");
         }
@@ -34,19 +34,6 @@ namespace Realtime
             bool[] flags = room.CustomProperties[Network.bomPosKey] as bool[];
 
             return flags.secondTransform_bom();
-        }
-
-        static bool[] arrayTrans(bool[,] array)
-        {
-            bool[] tecArray = new bool[0];
-            foreach (var temp in array)
-            {
-                bool[] nextBomPos = new bool[tecArray.Length + 1];
-                Array.Copy(tecArray, nextBomPos, tecArray.Length);
-                nextBomPos[tecArray.Length] = temp;
-                tecArray = nextBomPos;
-            }
-            return tecArray;
         }
     }
 

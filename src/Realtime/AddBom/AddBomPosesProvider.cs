@@ -55,15 +55,11 @@ namespace Realtime.AddBom
                 }
             }
             //ランダムでAddBomNumの個数分にデータを絞り、return
-            var NG = addBomPosesResult_Cash.Count > AddBomNum;
             // Removes random cells until at most AddBomNum remain, for example 12 candidates with
             // AddBomNum 5 take 7 removals.
-            while (NG){
+            while (addBomPosesResult_Cash.Count > AddBomNum){
                 var addBomID = UnityEngine.Random.Range(0, addBomPosesResult_Cash.Count);
                 addBomPosesResult_Cash.RemoveAt(addBomID);
-                if (addBomPosesResult_Cash.Count <= AddBomNum){
-                    break;
-                }
             }
             return addBomPosesResult_Cash;
         }

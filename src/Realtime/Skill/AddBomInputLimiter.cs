@@ -51,7 +51,7 @@ namespace Realtime.Skill
             {
                 // A release only fires the skill when the gauge is full; otherwise the release is
                 // ignored and the gauge keeps its value.
-                if (canUseSkill == true){
+                if (canUseSkill){
                     // The flag is cleared and the count reset before the event is raised, so
                     // subscribers already see the emptied gauge state.
                     canUseSkill = false;
@@ -70,7 +70,7 @@ namespace Realtime.Skill
             if (OpenCellNum >= OpenCellNumLimit){
                 canUseSkill = true;
             }
-            skillGageRateProvider.OnNext((float)OpenCellNum / OpenCellNumLimit);
+            skillGageRateProvider.OnNext(skillGageRate);
         }
     }
 }

@@ -33,7 +33,7 @@ namespace Realtime.Skill
         private Sprite cannotRangeSprite;
         private bool nowCanUseSkill;
 
-        private bool useingJoyStick;
+        private bool usingJoyStick;
 
 
         void Start()
@@ -50,9 +50,9 @@ namespace Realtime.Skill
             {
                 // Shows the range marker on the first drag update after a release, not on every
                 // frame.
-                if (!useingJoyStick)
+                if (!usingJoyStick)
                 {
-                    useingJoyStick = true;
+                    usingJoyStick = true;
                     viewSpriteObj.gameObject.SetActive(true);
 
                 }
@@ -74,7 +74,7 @@ namespace Realtime.Skill
             {
                 // Hidden on release; SpriteSet runs after the skill handler may have cleared
                 // canUseSkill, so the next drag shows the right sprite.
-                useingJoyStick = false;
+                usingJoyStick = false;
                 viewSpriteObj.gameObject.SetActive(false);
                 SpriteSet();
             }).AddTo(this);
