@@ -35,18 +35,18 @@ namespace Score
             {
                 // Score is the number of cells a player owns, and null cells are unowned. Scores
                 // are zeroed first so the recount does not add onto the last one.
-                var playerList = territoryMana.territoryPlayerDate;
-                foreach (var _player in Singleton<PlayersManager>.I.PlayerList)
+                var territoryMap = territoryMana.territoryPlayerDate;
+                foreach (var player in Singleton<PlayersManager>.I.PlayerList)
                 {
-                    _player.score = 0;
+                    player.score = 0;
                 }
-                for (int i = 0; i < playerList.GetLength(0); i++)
+                for (int i = 0; i < territoryMap.GetLength(0); i++)
                 {
-                    for (int j = 0; j < playerList.GetLength(1); j++)
+                    for (int j = 0; j < territoryMap.GetLength(1); j++)
                     {
-                        if (playerList[i, j] != null)
+                        if (territoryMap[i, j] != null)
                         {
-                            playerList[i, j].score++;
+                            territoryMap[i, j].score++;
                         }
                     }
                 }

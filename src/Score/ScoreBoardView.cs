@@ -34,19 +34,18 @@ namespace Score
         {
             if (!playerPanels.ContainsKey(id))
             {
-                RectTransform _temp;
-                _temp = Instantiate(playerPanelParent.GetChild(0)).GetComponent<RectTransform>();
-                _temp.gameObject.SetActive(true);
+                var panel = Instantiate(playerPanelParent.GetChild(0)).GetComponent<RectTransform>();
+                panel.gameObject.SetActive(true);
                 // false keeps the clone's local RectTransform values instead of its world
                 // position.
-                _temp.transform.SetParent(playerPanelParent, false);
-                playerPanelsText.Add(id, _temp.transform.GetChild(0).GetComponent<TextMeshProUGUI>());
-                playerPanelsText_Score.Add(id, _temp.transform.GetChild(1).GetComponent<TextMeshProUGUI>());
+                panel.SetParent(playerPanelParent, false);
+                playerPanelsText.Add(id, panel.GetChild(0).GetComponent<TextMeshProUGUI>());
+                playerPanelsText_Score.Add(id, panel.GetChild(1).GetComponent<TextMeshProUGUI>());
 
 
-                playerPanels.Add(id, _temp);
+                playerPanels.Add(id, panel);
 
-                _temp.transform.GetChild(2).GetComponent<Image>().sprite = backColorAsset.sprites[Singleton<PlayersManager>.I.GetPlayerbyId(id).CharacterSkinId];
+                panel.GetChild(2).GetComponent<Image>().sprite = backColorAsset.sprites[Singleton<PlayersManager>.I.GetPlayerbyId(id).CharacterSkinId];
             }
 
             return playerPanels[id];
@@ -56,15 +55,14 @@ namespace Score
             scoreMana.ScoreUpdate
             .Subscribe(_ =>
             {
-                var _id_rank = scoreMana.RankingForId.Select(id => Singleton<PlayersManager>.I.GetPlayerbyId(id)).ToArray();
+                var ranking = scoreMana.RankingForId.Select(id => Singleton<PlayersManager>.I.GetPlayerbyId(id)).ToArray();
 
-                for (int i = 0; i < _id_rank.Length; i++)
+                for (int i = 0; i < ranking.Length; i++)
                 {
-                    var _playerdata = _id_rank[i];
-                    getPlayerPanel(_playerdata.Id);
+                    var player = ranking[i];
                     // Rows stack downward by rank: with lineUpLength 40, third place (i = 2) moves
                     // to y = -80 over half a second.
-                    getPlayerPanel(_playerdata.Id).DOAnchorPosY(-(i * lineUpLength), 0.5f);
+                    getPlayerPanel(player.Id).DOAnchorPosY(-(i * lineUpLength), 0.5f);
                     var col = "";
                     // Only the first three ranks get their own color for the rank number; all
                     // others are black. Tied scores still get distinct ranks.
@@ -86,11 +84,11 @@ namespace Score
                             break;
                     }
 
-                    playerPanelsText[_playerdata.Id].text = string.Format("<color={0}>{1}</color>   {2}", col, i + 1, _playerdata.nickName);
+                    playerPanelsText[player.Id].text = string.Format("<color={0}>{1}</color>   {2}", col, i + 1, player.nickName);
 
 
 
-                    playerPanelsText_Score[_playerdata.Id].text = _playerdata.score.ToString();
+                    playerPanelsText_Score[player.Id].text = player.score.ToString();
 
                 }
             })
