@@ -45,7 +45,7 @@ public class StageGameCounter : MonoBehaviour
             // Only a bomb-free cell with number zero spreads to its neighbours.
             if (InitialData.Numbers[x, y] == 0 && !InitialData.BomPos[x, y])
             {
-                BSearch(openPos);
+                OpenAround(openPos);
             }
 
 
@@ -57,23 +57,23 @@ public class StageGameCounter : MonoBehaviour
 
 
 
-        void BSearch(Vector2Int pos)
+        void OpenAround(Vector2Int pos)
         {
-            var combi = TouchMath.AroundPos(pos);
+            var around = TouchMath.AroundPos(pos);
 
-            for (int i = 0; i < combi.Length; i++)
+            for (int i = 0; i < around.Length; i++)
             {
                 // Cells already in the list are skipped, which keeps the recursion from visiting a
                 // cell twice.
-                if (!OpenList.Any(oPos => oPos == combi[i]))
+                if (!OpenList.Any(oPos => oPos == around[i]))
                 {
-                    if (!withOutBorder.Any(borderPos => borderPos == combi[i]))
+                    if (!withOutBorder.Any(borderPos => borderPos == around[i]))
                     {
-                        if (!InitialData.BomPos[combi[i].x, combi[i].y])
+                        if (!InitialData.BomPos[around[i].x, around[i].y])
                         {
-                            OpenList.Add(combi[i]);
+                            OpenList.Add(around[i]);
                         }
-                        if (InitialData.Numbers[combi[i].x, combi[i].y] == 0) BSearch(combi[i]);
+                        if (InitialData.Numbers[around[i].x, around[i].y] == 0) OpenAround(around[i]);
                     }
                 }
             }

@@ -19,10 +19,9 @@ public static class ValueChangeExpansion
         {
             for (int j = array.GetLowerBound(1); j <= upperLenght; j++)
             {
-                var vlaue = array[i, j];
                 bool[] newArray_copy = new bool[newArray.Length + 1];
                 System.Array.Copy(newArray, newArray_copy, newArray.Length);
-                newArray_copy[newArray.Length] = vlaue;
+                newArray_copy[newArray.Length] = array[i, j];
                 newArray = newArray_copy;
             }
         }
@@ -39,14 +38,14 @@ public static class ValueChangeExpansion
 
         bool[,] newBoolAry = new bool[xLeng, yLeng];
 
-        int a = 0;
+        int index = 0;
         for (int x = 0; x < xLeng; x++)
         {
             for (int y = 0; y < yLeng; y++)
             {
-                // a equals x*yLength+y. With yLength 5, cell (1,2) reads index 7.
-                newBoolAry[x, y] = array[a];
-                a++;
+                // index equals x*yLength+y. With yLength 5, cell (1,2) reads index 7.
+                newBoolAry[x, y] = array[index];
+                index++;
             }
         }
 

@@ -117,13 +117,13 @@ namespace StageControl
 
         private SpriteRenderer SpriteSeter(Vector2Int setPos, SpriteRenderer sprite)
         {
-            var newSresource = Instantiate(sprite);
-            Vector3 posA = (Vector2)setPos;
+            var newSprite = Instantiate(sprite);
+            Vector3 pos = (Vector2)setPos;
             // The sprite keeps this depth until BomZposUpdater runs for its cell.
-            posA.z = bomZpos;
-            newSresource.transform.position = posA;
+            pos.z = bomZpos;
+            newSprite.transform.position = pos;
 
-            return newSresource;
+            return newSprite;
         }
     }
 

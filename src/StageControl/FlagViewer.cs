@@ -16,25 +16,25 @@ namespace StageControl
 
         public void SetFlag(Vector2Int setPos)
         {
-            Vector3 cashPos = (Vector2)setPos;
-            cashPos.z = floagZpos;
+            Vector3 pos = (Vector2)setPos;
+            pos.z = floagZpos;
 
             // The first hidden flag is reused before a new one is made.
             if (flagPoolHide.Any())
             {
-                var fe = flagPoolHide[0];
-                fe.gameObject.SetActive(true);
-                fe.transform.position = cashPos;
+                var flag = flagPoolHide[0];
+                flag.gameObject.SetActive(true);
+                flag.transform.position = pos;
                 flagPoolHide.RemoveAt(0);
                 // Dictionary.Add throws if setPos already has a flag, so a cell must be cleared
                 // before it is flagged again.
-                flagPool.Add(setPos, fe);
+                flagPool.Add(setPos, flag);
             }
             else
             {
-                var bb = Instantiate(flagSpriteObj);
-                bb.transform.position = cashPos;
-                flagPool.Add(setPos, bb);
+                var flag = Instantiate(flagSpriteObj);
+                flag.transform.position = pos;
+                flagPool.Add(setPos, flag);
             }
 
         }
@@ -42,10 +42,10 @@ namespace StageControl
         public void CloseFlag(Vector2Int setPos)
         {
             // The indexer throws KeyNotFoundException when setPos has no flag.
-            var fe = flagPool[setPos];
-            fe.gameObject.SetActive(false);
+            var flag = flagPool[setPos];
+            flag.gameObject.SetActive(false);
             flagPool.Remove(setPos);
-            flagPoolHide.Add(fe);
+            flagPoolHide.Add(flag);
         }
 
         /// <summary>
@@ -54,10 +54,10 @@ namespace StageControl
         /// </summary>
         public void CloseFlagAll()
         {
-            foreach(var girbage in flagPool.Values)
+            foreach(var flag in flagPool.Values)
             {
-                girbage.gameObject.SetActive(false);
-                flagPoolHide.Add(girbage);
+                flag.gameObject.SetActive(false);
+                flagPoolHide.Add(flag);
             }
             flagPool.Clear();
         }

@@ -174,7 +174,6 @@ namespace StageControl
         }
         private void NumberZposUpdater(List<Vector2Int> updatePoses)
         {
-            var myTerritorys = territoryMana.territoryPlayerDate;
             foreach(var pos in updatePoses)
             {
                 NumberZposUpdater(pos);

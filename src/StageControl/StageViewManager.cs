@@ -71,19 +71,19 @@ namespace StageControl
 
             var BomPosData = new bool[x, y];
 
-            int depth = 0;
+            int placedCount = 0;
             // Draws cells until bomCoun distinct ones are accepted; repeated and excluded cells
             // are drawn again and not counted.
-            while (depth < bomCoun)
+            while (placedCount < bomCoun)
             {
                 var cellX = Random.Range(0, x);
                 var cellY = Random.Range(0, y);
                 if (!BomPosData[cellX, cellY] &&
-                 withOutList.Any(witOut => witOut == new Vector2Int(cellX, cellY)) == false
+                 !withOutList.Any(witOut => witOut == new Vector2Int(cellX, cellY))
                 )
                 {
                     BomPosData[cellX, cellY] = true;
-                    depth += 1;
+                    placedCount += 1;
                 }
             }
             return BomPosData;
@@ -94,23 +94,23 @@ namespace StageControl
         {
             // Reading Numbers here allocates the array before the loop below writes through the
             // field directly.
-            for (int xx = 0; xx < Numbers.GetLength(0); xx++)
+            for (int x = 0; x < Numbers.GetLength(0); x++)
             {
-                for (int yy = 0; yy < Numbers.GetLength(1); yy++)
+                for (int y = 0; y < Numbers.GetLength(1); y++)
                 {
-                    Numbers[xx, yy] = 0;
+                    Numbers[x, y] = 0;
                 }
             }
             // Each cell ends with the number of bombs among its up to eight neighbours, 0 to 8,
             // and a bomb cell gets a count too. Neighbour bounds come from StageParameter, so xlen
             // and ylen must match it.
-            for (int tmepx = 0; tmepx < xlen; tmepx++)
+            for (int x = 0; x < xlen; x++)
             {
-                for (int tmepy = 0; tmepy < ylen; tmepy++)
+                for (int y = 0; y < ylen; y++)
                 {
-                    if (BomPos[tmepx, tmepy])
+                    if (BomPos[x, y])
                     {
-                        foreach (var p in TouchMath.AroundPos(new Vector2Int(tmepx, tmepy)))
+                        foreach (var p in TouchMath.AroundPos(new Vector2Int(x, y)))
                         {
                             //ボムのまわりの八方向にカウントする
                             numbers[p.x, p.y] += 1;
@@ -206,29 +206,29 @@ namespace StageControl
         {
 
             neighborPos_pool.Clear();
-            var _temp = neighborPos_pool;
+            var around = neighborPos_pool;
             var x = pos.x;
             var y = pos.y;
             var nowX = Realtime.StageParameter.xLength;
             var nowY = Realtime.StageParameter.yLength;
             if (x != nowX - 1)
-            { _temp.Add(new Vector2Int(x + 1, y)); }
+            { around.Add(new Vector2Int(x + 1, y)); }
             if (x != 0)
-            { _temp.Add(new Vector2Int(x - 1, y)); }
+            { around.Add(new Vector2Int(x - 1, y)); }
             if (y != nowY - 1)
-            { _temp.Add(new Vector2Int(x, y + 1)); }
+            { around.Add(new Vector2Int(x, y + 1)); }
             if (y != 0)
-            { _temp.Add(new Vector2Int(x, y - 1)); }
+            { around.Add(new Vector2Int(x, y - 1)); }
             if (y != nowY - 1 && x != nowX - 1)
-            { _temp.Add(new Vector2Int(x + 1, y + 1)); }
+            { around.Add(new Vector2Int(x + 1, y + 1)); }
             if (y != 0 && x != nowX - 1)
-            { _temp.Add(new Vector2Int(x + 1, y - 1)); }
+            { around.Add(new Vector2Int(x + 1, y - 1)); }
             if (y != nowY - 1 && x != 0)
-            { _temp.Add(new Vector2Int(x - 1, y + 1)); }
+            { around.Add(new Vector2Int(x - 1, y + 1)); }
             if (y != 0 && x != 0)
-            { _temp.Add(new Vector2Int(x - 1, y - 1)); }
+            { around.Add(new Vector2Int(x - 1, y - 1)); }
 
-            return _temp;
+            return around;
         }
 
         static System.Collections.Generic.List<Vector2Int> AroundPos_VecAndHori_pool = new System.Collections.Generic.List<Vector2Int>();
@@ -240,21 +240,21 @@ namespace StageControl
         {
 
             AroundPos_VecAndHori_pool.Clear();
-            var _temp = AroundPos_VecAndHori_pool;
+            var around = AroundPos_VecAndHori_pool;
             var nowX = Realtime.StageParameter.xLength;
             var nowY = Realtime.StageParameter.yLength;
             var x = pos.x;
             var y = pos.y;
             if (x != nowX - 1)
-            { _temp.Add(new Vector2Int(x + 1, y)); }
+            { around.Add(new Vector2Int(x + 1, y)); }
             if (x != 0)
-            { _temp.Add(new Vector2Int(x - 1, y)); }
+            { around.Add(new Vector2Int(x - 1, y)); }
             if (y != 0)
-            { _temp.Add(new Vector2Int(x, y - 1)); }
+            { around.Add(new Vector2Int(x, y - 1)); }
             if (y != nowY - 1)
-            { _temp.Add(new Vector2Int(x, y + 1)); }
+            { around.Add(new Vector2Int(x, y + 1)); }
 
-            return _temp.ToArray();
+            return around.ToArray();
         }
         /// <summary>
         /// Bounds are inclusive, 0 to length - 1 on both axes.
@@ -296,31 +296,31 @@ namespace StageControl
             var borderPos = borderPos_pool;
             for (int depth = 0; depth <= AroundDistance; depth += 1)
             {
-                var masstemp = emissionMass_Around(depth);
+                var ring = emissionMass_Around(depth);
                 setPoses_pool.Clear();
                 var setPoses = setPoses_pool;
                 for (int i = 0; i < pos.Length; i++)
                 {
 
-                    for (int j = 0; j < masstemp.Length; j += 1)
+                    for (int j = 0; j < ring.Length; j += 1)
                     {
                         //データ内であるかのチェックも含んでいる
-                        Vector2Int posres = pos[i] + masstemp[j];
+                        Vector2Int cell = pos[i] + ring[j];
 
                         // A cell claimed in this ring and hit again by another start is a tie. It
                         // turns to -1 and joins borderPos so no later ring claims it. Cells
                         // claimed in an earlier ring are kept.
-                        if (therePos(posres) && borderPos.IndexOf(posres) == -1)
+                        if (therePos(cell) && borderPos.IndexOf(cell) == -1)
                         {
-                            if (resultTerri[posres.x, posres.y] == -1)
+                            if (resultTerri[cell.x, cell.y] == -1)
                             {
-                                setPoses.Add(posres);
-                                resultTerri[posres.x, posres.y] = i;
+                                setPoses.Add(cell);
+                                resultTerri[cell.x, cell.y] = i;
                             }
-                            else if (setPoses.IndexOf(posres) != -1)
+                            else if (setPoses.IndexOf(cell) != -1)
                             {
-                                borderPos.Add(posres);
-                                resultTerri[posres.x, posres.y] = -1;
+                                borderPos.Add(cell);
+                                resultTerri[cell.x, cell.y] = -1;
                             }
                         }
                     }
@@ -426,10 +426,10 @@ namespace StageControl
             var result = emissionMss_Around_result;
             foreach (var p in emissionMass_Around(size))
             {
-                var pp = p + pos;
-                if (therePos(pp))
+                var cell = p + pos;
+                if (therePos(cell))
                 {
-                    result.Add(pp);
+                    result.Add(cell);
                 }
 
             }

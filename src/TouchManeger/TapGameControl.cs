@@ -53,8 +53,7 @@ namespace TouchManeger
         {
             if (Input.GetMouseButtonUp(0))
             {
-                var aa = PosToMass(Input.mousePosition);
-                tapPosSub.OnNext(aa);
+                tapPosSub.OnNext(PosToMass(Input.mousePosition));
             }
         }
 
@@ -126,11 +125,11 @@ namespace TouchManeger
 
         void PinchTap()
         {
-            var A = Input.GetTouch(0);
-            var B = Input.GetTouch(1);
+            var first = Input.GetTouch(0);
+            var second = Input.GetTouch(1);
             // Sends the raw screen-pixel distance between the two fingers, not a change in that
             // distance.
-            var curDis = Vector2.Distance(A.position, B.position);
+            var curDis = Vector2.Distance(first.position, second.position);
             pinchSizeSub.OnNext(curDis);
         }
 
@@ -170,8 +169,8 @@ namespace TouchManeger
         /// </summary>
         Vector2Int PosToMass(Vector2 Screenpos)
         {
-            var cashPos = (Vector2)cam.ScreenToWorldPoint(Screenpos);
-            return new Vector2Int(Mathf.RoundToInt(cashPos.x), Mathf.RoundToInt(cashPos.y));
+            var worldPos = (Vector2)cam.ScreenToWorldPoint(Screenpos);
+            return new Vector2Int(Mathf.RoundToInt(worldPos.x), Mathf.RoundToInt(worldPos.y));
         }
 
         Vector2 ScreenToWorld(Vector2 screenPos)
