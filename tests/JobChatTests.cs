@@ -10,17 +10,17 @@ namespace Tests
     public class JobChatTests : JobTest
     {
         [Fact]
-        public void J19_RoomBombLayoutReadsBackAsSet()
+        public void RoomBombLayoutReadsBackAsSet()
         {
             Open();
             Run("play 4", "wait 1");
-            var layout = new StageValueDatas(23, 23, 70, new[] { new Vector2Int(3, 4) }).BomPos;
+            var layout = new StageValueDatas(StageParameter.xLength, StageParameter.yLength, StageParameter.bomNum, new[] { new Vector2Int(3, 4) }).BomPos;
             PhotonNetwork.CurrentRoom.OnlineBomSet(layout);
             Assert.Equal(layout, PhotonNetwork.CurrentRoom.GetBomPos());
         }
 
         [Fact]
-        public void J20_ChatSettingsChannelButtonAndAppIdWarning()
+        public void ChatSettingsChannelButtonAndAppIdWarning()
         {
             Open();
             Run("load ChatDemo", "channel general");

@@ -12,7 +12,7 @@ namespace Tests
     public class JobFinishTests : JobTest
     {
         [Fact]
-        public void J13_ScoreBoardRanksOwnedCellsAndGrowsAtTheFinish()
+        public void ScoreBoardRanksOwnedCellsAndGrowsAtTheFinish()
         {
             StartBotGame();
             var rows = Regex.Matches(Look(), @"Name: <color=#\w+>(\d)</color>   (\S+)\nScore: (\d+)")
@@ -27,7 +27,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J14_RetireShowsTheFinishPanelHidesTheControlsZoomsOutAndStopsBots()
+        public void RetireShowsTheFinishPanelHidesTheControlsZoomsOutAndStopsBots()
         {
             StartJustNow(); // bots still claiming
             Run("menu");
@@ -43,7 +43,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J15_RateJudgeCountsDownAfterTheTimeLimitThenFinishes()
+        public void RateJudgeCountsDownAfterTheTimeLimitThenFinishes()
         {
             StartBotGame(rateJudge: true);
             Assert.Matches(@"FinishCount: \d+\n", Look());
@@ -54,7 +54,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J16_PauseMenuOpensClosesAndReturnsToTheTitleDisconnected()
+        public void PauseMenuOpensClosesAndReturnsToTheTitleDisconnected()
         {
             Open();
             Run("play 4", "wait 1", "menu");

@@ -10,7 +10,7 @@ namespace Tests
     public class JobMatchTests : JobTest
     {
         [Fact]
-        public void J4_AJoiningPlayerCountsBotsFillTheRestAndTheFullRoomCloses()
+        public void AJoiningPlayerCountsBotsFillTheRestAndTheFullRoomCloses()
         {
             Open();
             Run("play 4", "wait 1", "join Bob", "wait 0.1");
@@ -35,7 +35,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J5_DroppedConnectionShowsTheDisconnectPanel()
+        public void DroppedConnectionShowsTheDisconnectPanel()
         {
             Open();
             Run("play 4", "wait 1", "drop", "wait 0.1");
@@ -43,7 +43,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J6_ClickedCellBecomesTheStartFlagATakenOneIsRefused()
+        public void ClickedCellBecomesTheStartFlagATakenOneIsRefused()
         {
             Open();
             Run("play 4", "wait 7");
@@ -63,7 +63,7 @@ namespace Tests
 
         // Nobody chose: the time-out's random picks never share a cell, so choosing ends.
         [Fact]
-        public void J6_UnchosenPlayersGetDistinctRandomCellsAndChoosingEnds()
+        public void UnchosenPlayersGetDistinctRandomCellsAndChoosingEnds()
         {
             Open();
             Run("play 2", "wait 1", "join Bob", "wait 3");
@@ -76,10 +76,10 @@ namespace Tests
         }
 
         [Fact]
-        public void J7_StageHasItsBombsAwayFromStartsAndPlayersStartOnTheirCells()
+        public void StageHasItsBombsAwayFromStartsAndPlayersStartOnTheirCells()
         {
             StartJustNow();
-            Assert.Equal(70, Stage.getBomPosesList().Count);
+            Assert.Equal(StageParameter.bomNum, Stage.getBomPosesList().Count);
             foreach (var p in PlayersManager.I.PlayerList)
             {
                 Assert.DoesNotContain(TouchMath.AroundPos(p.StartPos).Append(p.StartPos), c => Stage.BomPos[c.x, c.y]);

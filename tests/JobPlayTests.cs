@@ -14,7 +14,7 @@ namespace Tests
     public class JobPlayTests : JobTest
     {
         [Fact]
-        public void J8_MoveInsideOwnTerritoryAndClaimAnUnownedCellByBumping()
+        public void MoveInsideOwnTerritoryAndClaimAnUnownedCellByBumping()
         {
             StartBotGame(9, 12);
             Assert.Null(Owner(9, 14));
@@ -26,7 +26,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J9_SteppingOnABombBlastsRemovesItAndThrowsTheCharacterAway()
+        public void SteppingOnABombBlastsRemovesItAndThrowsTheCharacterAway()
         {
             StartBotGame();
             Assert.True(Stage.BomPos[9, 11]);
@@ -48,7 +48,7 @@ namespace Tests
 
         // The bomb at 13,13 has two bombs next to it: its cell shows 2 once it is claimed.
         [Fact]
-        public void J9_ARemovedBombsCellShowsItsCountOnceClaimed()
+        public void ARemovedBombsCellShowsItsCountOnceClaimed()
         {
             StartBotGame();
             Move("wwdd");
@@ -60,7 +60,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J10_BotsClaimCellsAsTimeGoesOn()
+        public void BotsClaimCellsAsTimeGoesOn()
         {
             StartJustNow();
             var bots = PlayersManager.I.PlayerList.Where(p => p.Id != Me.Id).ToArray();
@@ -72,7 +72,7 @@ namespace Tests
 
         // My bumps set off a bomb whose blast frees the cell a bot stands on: it claims on from there.
         [Fact]
-        public void J10_ABotLeftOnAFreedCellKeepsClaiming()
+        public void ABotLeftOnAFreedCellKeepsClaiming()
         {
             StartBotGame(15, 13);
             Run("key d", "wait 0.3", "key a", "wait 0.3", "key d");
@@ -86,7 +86,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J11_FullGaugeSkillThrowsBombsThatLandAfterTheDelay()
+        public void FullGaugeSkillThrowsBombsThatLandAfterTheDelay()
         {
             StartBotGame();
             Scenes.Set(Find<AddBomInputLimiter>(), "OpenCellNumLimit", 1);
@@ -102,7 +102,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J12_OwnCellsShowTheirNumbersOthersShowOnlyTheirColour()
+        public void OwnCellsShowTheirNumbersOthersShowOnlyTheirColour()
         {
             StartBotGame();
             var board = Board();
@@ -120,7 +120,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J17_SoundsOfFlagsMovesAndOpenedCells()
+        public void SoundsOfFlagsMovesAndOpenedCells()
         {
             StartBotGame(5, 5);
             Move("ww");
@@ -129,7 +129,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J18_CameraShowsTheFieldZoomsInAtTheStartFollowsAndMovesByPinchAndDrag()
+        public void CameraShowsTheFieldZoomsInAtTheStartFollowsAndMovesByPinchAndDrag()
         {
             Open(mobile: true);
             Run("play 4", "wait 1");

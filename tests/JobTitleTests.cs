@@ -9,7 +9,7 @@ namespace Tests
     public class JobTitleTests : JobTest
     {
         [Fact]
-        public void J1_TypedNameIsTheNicknameAndComesBackAfterARestart()
+        public void TypedNameIsTheNicknameAndComesBackAfterARestart()
         {
             Open();
             Run("name Alice");
@@ -24,7 +24,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J2_ModePanelSlidesInAndHidesAfterSlidingOut()
+        public void ModePanelSlidesInAndHidesAfterSlidingOut()
         {
             Open();
             Assert.DoesNotContain("ModeChoosePanel", Panels());
@@ -37,7 +37,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J3_TwoPlayerModeSetsTheParameterAndLoadsTheGameAfterTheCover()
+        public void TwoPlayerModeSetsTheParameterAndLoadsTheGameAfterTheCover()
         {
             Open();
             Run("play 2");

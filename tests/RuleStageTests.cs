@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Realtime;
 using StageControl;
 using UnityEngine;
 using Xunit;
@@ -7,10 +8,10 @@ using V = UnityEngine.Vector2Int;
 
 namespace Tests
 {
-    /// <summary>Cells of the 23 by 23 field and Manhattan distance, for the Rule tests.</summary>
+    /// <summary>Cells of the field and Manhattan distance, for the Rule tests.</summary>
     static class Cells
     {
-        public static IEnumerable<V> All => from x in Enumerable.Range(0, 23) from y in Enumerable.Range(0, 23) select new V(x, y);
+        public static IEnumerable<V> All => from x in Enumerable.Range(0, StageParameter.xLength) from y in Enumerable.Range(0, StageParameter.yLength) select new V(x, y);
         public static int Dist(V a, V b) => Mathf.Abs(a.x - b.x) + Mathf.Abs(a.y - b.y);
         public static bool Near(V a, V b) => a != b && Mathf.Abs(a.x - b.x) <= 1 && Mathf.Abs(a.y - b.y) <= 1;
     }
@@ -21,9 +22,9 @@ namespace Tests
         public void BombsKeepTheirCountAndAvoidStartsAndTheirNeighbours()
         {
             var starts = new[] { new V(0, 0), new V(11, 11), new V(22, 5) };
-            var data = new StageValueDatas(23, 23, 70, starts);
+            var data = new StageValueDatas(StageParameter.xLength, StageParameter.yLength, StageParameter.bomNum, starts);
             var bombs = Cells.All.Where(p => data.BomPos[p.x, p.y]).ToList();
-            Assert.Equal(70, bombs.Count);
+            Assert.Equal(StageParameter.bomNum, bombs.Count);
             Assert.DoesNotContain(bombs, b => starts.Any(s => s == b || Cells.Near(s, b)));
         }
 
@@ -31,9 +32,9 @@ namespace Tests
         public void NumbersCountNeighbouringBombsUpToTheEdges()
         {
             var bombs = new[] { new V(0, 0), new V(1, 0), new V(22, 22), new V(22, 10), new V(10, 22), new V(5, 5), new V(6, 6) };
-            var map = new bool[23, 23];
+            var map = new bool[StageParameter.xLength, StageParameter.yLength];
             foreach (var b in bombs) map[b.x, b.y] = true;
-            var data = new StageValueDatas(23, 23, map);
+            var data = new StageValueDatas(StageParameter.xLength, StageParameter.yLength, map);
             foreach (var p in Cells.All) Assert.Equal(bombs.Count(b => Cells.Near(p, b)), data.Numbers[p.x, p.y]);
         }
 
@@ -106,11 +107,11 @@ namespace Tests
         [Fact]
         public void FlattenRunsXOuterYInnerAndUnflattensBack()
         {
-            var map = new bool[23, 23];
+            var map = new bool[StageParameter.xLength, StageParameter.yLength];
             map[1, 2] = map[22, 0] = map[0, 22] = true;
             var flat = map.arrayTrans_bom();
-            Assert.Equal(529, flat.Length);
-            Assert.Equal(new[] { 22, 1 * 23 + 2, 22 * 23 }, Enumerable.Range(0, flat.Length).Where(i => flat[i]));
+            Assert.Equal(StageParameter.xLength * StageParameter.yLength, flat.Length);
+            Assert.Equal(new[] { 22, 1 * StageParameter.yLength + 2, 22 * StageParameter.yLength }, Enumerable.Range(0, flat.Length).Where(i => flat[i]));
             var back = flat.secondTransform_bom();
             Assert.All(Cells.All, p => Assert.Equal(map[p.x, p.y], back[p.x, p.y]));
         }
@@ -123,8 +124,8 @@ namespace Tests
         {
             Open();
             Run("load GameScene");
-            var map = new bool[23, 23];
-            for (int y = 0; y < 23; y++) map[5, y] = y != 10;
+            var map = new bool[StageParameter.xLength, StageParameter.yLength];
+            for (int y = 0; y < StageParameter.yLength; y++) map[5, y] = y != 10;
             map[15, 15] = true;
             Find<StageValueControl>().StageSet(map.arrayTrans_bom(), 0);
             return Find<StageGameCounter>();
