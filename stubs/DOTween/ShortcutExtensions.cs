@@ -10,46 +10,46 @@ namespace DG.Tweening
 {
     public static class ShortcutExtensions
     {
-        static float L(float a, float b, float p) => p >= 1 ? b : a + (b - a) * p;
-        static Vector3 L(Vector3 a, Vector3 b, float p) => new Vector3(L(a.x, b.x, p), L(a.y, b.y, p), L(a.z, b.z, p));
-        static Vector2 L(Vector2 a, Vector2 b, float p) => new Vector2(L(a.x, b.x, p), L(a.y, b.y, p));
+        static float Lerp(float a, float b, float p) => p >= 1 ? b : a + (b - a) * p;
+        static Vector3 Lerp(Vector3 a, Vector3 b, float p) => new Vector3(Lerp(a.x, b.x, p), Lerp(a.y, b.y, p), Lerp(a.z, b.z, p));
+        static Vector2 Lerp(Vector2 a, Vector2 b, float p) => new Vector2(Lerp(a.x, b.x, p), Lerp(a.y, b.y, p));
 
         // A tween of one float member: get reads it, set writes it.
-        static Tweener F(UnityEngine.Object target, Func<float> get, Action<float> set, float endValue, float duration) =>
+        static Tweener FloatTween(UnityEngine.Object target, Func<float> get, Action<float> set, float endValue, float duration) =>
             new Tweener(target, duration, rel =>
             {
                 float a = get(), b = rel ? a + endValue : endValue;
-                return p => set(L(a, b, p));
+                return p => set(Lerp(a, b, p));
             });
 
-        static Tweener V3(UnityEngine.Object target, Func<Vector3> get, Action<Vector3> set, Vector3 endValue, float duration) =>
+        static Tweener Vector3Tween(UnityEngine.Object target, Func<Vector3> get, Action<Vector3> set, Vector3 endValue, float duration) =>
             new Tweener(target, duration, rel =>
             {
                 Vector3 a = get(), b = rel ? a + endValue : endValue;
-                return p => set(L(a, b, p));
+                return p => set(Lerp(a, b, p));
             });
 
-        static Tweener V2(UnityEngine.Object target, Func<Vector2> get, Action<Vector2> set, Vector2 endValue, float duration) =>
+        static Tweener Vector2Tween(UnityEngine.Object target, Func<Vector2> get, Action<Vector2> set, Vector2 endValue, float duration) =>
             new Tweener(target, duration, rel =>
             {
                 Vector2 a = get(), b = rel ? a + endValue : endValue;
-                return p => set(L(a, b, p));
+                return p => set(Lerp(a, b, p));
             });
 
         public static Tweener DOMove(this Transform t, Vector3 endValue, float duration) =>
-            V3(t, () => t.position, v => t.position = v, endValue, duration);
+            Vector3Tween(t, () => t.position, v => t.position = v, endValue, duration);
 
         public static Tweener DOMoveY(this Transform t, float endValue, float duration) =>
-            F(t, () => t.position.y, y => { var v = t.position; v.y = y; t.position = v; }, endValue, duration);
+            FloatTween(t, () => t.position.y, y => { var v = t.position; v.y = y; t.position = v; }, endValue, duration);
 
         public static Tweener DOLocalMoveX(this Transform t, float endValue, float duration) =>
-            F(t, () => t.localPosition.x, x => { var v = t.localPosition; v.x = x; t.localPosition = v; }, endValue, duration);
+            FloatTween(t, () => t.localPosition.x, x => { var v = t.localPosition; v.x = x; t.localPosition = v; }, endValue, duration);
 
         public static Tweener DOScale(this Transform t, Vector3 endValue, float duration) =>
-            V3(t, () => t.localScale, v => t.localScale = v, endValue, duration);
+            Vector3Tween(t, () => t.localScale, v => t.localScale = v, endValue, duration);
 
         public static Tweener DOScaleX(this Transform t, float endValue, float duration) =>
-            F(t, () => t.localScale.x, x => { var v = t.localScale; v.x = x; t.localScale = v; }, endValue, duration);
+            FloatTween(t, () => t.localScale.x, x => { var v = t.localScale; v.x = x; t.localScale = v; }, endValue, duration);
 
         // Moves localPosition to endValue with numJumps vertical bumps of height jumpPower.
         public static Tweener DOLocalJump(this Transform t, Vector3 endValue, float jumpPower, int numJumps, float duration) =>
@@ -59,7 +59,7 @@ namespace DG.Tweening
                 int n = Math.Max(1, numJumps);
                 return p =>
                 {
-                    var v = L(a, b, p);
+                    var v = Lerp(a, b, p);
                     if (p < 1) v.y += jumpPower * (float)Math.Abs(Math.Sin(Math.PI * n * p));
                     t.localPosition = v;
                 };
@@ -94,18 +94,18 @@ namespace DG.Tweening
         }
 
         public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration) =>
-            F(target, () => target.color.a, a => { var c = target.color; c.a = a; target.color = c; }, endValue, duration);
+            FloatTween(target, () => target.color.a, a => { var c = target.color; c.a = a; target.color = c; }, endValue, duration);
 
         public static Tweener DOAnchorPos(this RectTransform t, Vector2 endValue, float duration) =>
-            V2(t, () => t.anchoredPosition, v => t.anchoredPosition = v, endValue, duration);
+            Vector2Tween(t, () => t.anchoredPosition, v => t.anchoredPosition = v, endValue, duration);
 
         public static Tweener DOAnchorPosY(this RectTransform t, float endValue, float duration) =>
-            F(t, () => t.anchoredPosition.y, y => { var v = t.anchoredPosition; v.y = y; t.anchoredPosition = v; }, endValue, duration);
+            FloatTween(t, () => t.anchoredPosition.y, y => { var v = t.anchoredPosition; v.y = y; t.anchoredPosition = v; }, endValue, duration);
 
         public static Tweener DOSizeDelta(this RectTransform t, Vector2 endValue, float duration) =>
-            V2(t, () => t.sizeDelta, v => t.sizeDelta = v, endValue, duration);
+            Vector2Tween(t, () => t.sizeDelta, v => t.sizeDelta = v, endValue, duration);
 
         public static Tweener DOFillAmount(this Image target, float endValue, float duration) =>
-            F(target, () => target.fillAmount, f => target.fillAmount = f, Math.Clamp(endValue, 0f, 1f), duration);
+            FloatTween(target, () => target.fillAmount, f => target.fillAmount = f, Math.Clamp(endValue, 0f, 1f), duration);
     }
 }
