@@ -42,7 +42,7 @@ namespace Realtime.AddBom
 
             var pos = charaPosInfoProvide.GetNowMyPosition();
             // The radius is truncated to an int, so a clamped radius of 2.9 gives a radius of 2.
-            var emissionPoss = TouchMath.emissionMass((int)(getSkillRangeRadius(diffPos)));
+            var emissionPoss = TouchMath.emissionMass((int)getSkillRangeRadius(diffPos));
             foreach (var emissionPos in emissionPoss)
             {
                 var radiusPos = pos + emissionPos + diffPos;

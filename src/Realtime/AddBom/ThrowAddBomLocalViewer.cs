@@ -35,17 +35,14 @@ namespace Realtime.AddBom
 
             foreach (var bomPos in bomPoses)
             {
-                SpriteRenderer bomSpriteObj;
-                Transform bomTrans;
-
                 // A new sprite is created only when none is idle, so the pool grows to the largest
                 // number of bombs in flight at once.
                 if (BomCashe.Count == 0)
                 {
                     BomCashe.Add(Instantiate(BomSprite));
                 }
-                bomSpriteObj = BomCashe[0];
-                bomTrans = bomSpriteObj.transform;
+                var bomSpriteObj = BomCashe[0];
+                var bomTrans = bomSpriteObj.transform;
 
                 //場所設定・表示
                 bomTrans.gameObject.SetActive(true);
